@@ -10,9 +10,6 @@ using System.Diagnostics;
 using GarbeNo.PDFMergician.Expressions;
 using TallComponents.PDF;
 using TallComponents.PDF.Forms;
-using TallComponents.PDF.Annotations;
-using TallComponents.PDF.Layout;
-using TallComponents.PDF.Layout.Fields;
 using System.Data.Odbc;
 using System.CodeDom.Compiler;
 
@@ -562,13 +559,13 @@ namespace GarbeNo.PDFMergician.Core {
                 // program.
                 startInfo.UseShellExecute = true;
                 
-                Log(Severity.Trace, string.Concat("Command '", fileName, "' with arguments '", arguments, "' is starting..."));
+                Log(Severity.Diagnostics, string.Concat("Command '", fileName, "' with arguments '", arguments, "' is starting..."));
 				Process process = Process.Start(startInfo);
-				Log(Severity.Trace, string.Concat("Command '", fileName, "' with arguments '", arguments, "' is started"));
+				Log(Severity.Diagnostics, string.Concat("Command '", fileName, "' with arguments '", arguments, "' is started"));
 				
                 if (this.waitForExit) {
                     process.WaitForExit();
-					Log(Severity.Trace, string.Concat(new object[] { "Command '", fileName, "' with arguments '", arguments, "' has exited with code ", process.ExitCode }));
+					Log(Severity.Diagnostics, string.Concat(new object[] { "Command '", fileName, "' with arguments '", arguments, "' has exited with code ", process.ExitCode }));
                     // The exit code is only checked when waiting, because it is unknown before the
                     // process exits.
                     if (this.checkExitCode && process.ExitCode != this.successExitCode)

@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 
 using TallComponents.PDF.Brushes;
-using TallComponents.PDF.Colors;
 using TallComponents.PDF.Forms;
 using TallComponents.PDF.Pens;
 using TallComponents.PDF.Shapes;

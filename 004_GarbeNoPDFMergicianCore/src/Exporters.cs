@@ -245,7 +245,7 @@ namespace GarbeNo.PDFMergician.Core
 		protected virtual void InitializeAutoRotate( bool autoRotate, bool scaleToFit, bool centerOnPage, ReaderPrintSettings settings, TallComponents.PDF.Document document) 
 		{
 			// Get page's general ratio.
-			Page page0 = document.Pages[ 0];
+			TallComponents.PDF.Page page0 = document.Pages[ 0];
 			float width = (float) page0.VisualOverlay.Width;
 			float height = (float) page0.VisualOverlay.Height;
 			float ratio = width/height;

@@ -1,6 +1,5 @@
 using System;
 using System.Xml.Serialization;
-using TallComponents.Common.Util;
 using TallComponents.PDF;
 using TallComponents.PDF.Forms;
 using TallComponents.PDF.Shapes;

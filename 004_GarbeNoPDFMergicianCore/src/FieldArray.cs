@@ -2,7 +2,6 @@ using System;
 
 using GarbeNo.PDFMergician.Expressions;
 
-using TallComponents.PDF.Colors;
 using TallComponents.PDF.Forms;
 
 namespace GarbeNo.PDFMergician.Core

@@ -224,12 +224,12 @@ namespace GarbeNo.PDFMergician.Core
 					Log(Severity.Diagnostics, "Start exporting '"+Name+"'");
 					if(Exporter.Export(this, targetDocument) == true)
 					{
-						// Only the Seconds and Milliseconds components are shown, so an export of
-						// 75.2 s is logged as "15.200".
+						// Whole seconds and milliseconds, so an export of 75.2 s is logged as
+						// "75.200".
 						TimeSpan time = DateTime.Now.Subtract(start); 
 						Log(
 							Severity.Diagnostics, 
-							string.Format("Successfully exported document '{0}' ({1}.{2:d3} seconds)", Name, time.Seconds, time.Milliseconds)); 
+							string.Format("Successfully exported document '{0}' ({1}.{2:d3} seconds)", Name, (int) time.TotalSeconds, time.Milliseconds)); 
 					}
 				}
 				// Cleared so TargetDocument is null outside a merge; an exception before this line

@@ -127,7 +127,7 @@ namespace GarbeNo.PDFMergician.Core
 
 		private void PrintEvaluationNotice(TallComponents.PDF.Page page)
 		{
-			string creator = Project.Creator;
+			string creator = Project.CreatorName;
 			string evaluationNotice = NOTICE;
 			
 			TextShape tShape = new TextShape();
@@ -170,7 +170,7 @@ namespace GarbeNo.PDFMergician.Core
 			TallComponents.PDF.Page page = TargetPage;
 			if (page != null)
 			{
-				foreach (Widget widget in page.Widgets)
+				foreach (TallComponents.PDF.Forms.Widget widget in page.Widgets)
 				{
 					if (widget.Field.FullName == name)
 					{
@@ -198,7 +198,7 @@ namespace GarbeNo.PDFMergician.Core
 			TallComponents.PDF.Page page = TemplatePage;
 			if (page != null)
 			{
-				foreach (Widget widget in page.Widgets)
+				foreach (TallComponents.PDF.Forms.Widget widget in page.Widgets)
 				{
 					if (widget.Field.FullName == name)
 					{
@@ -228,7 +228,7 @@ namespace GarbeNo.PDFMergician.Core
 				}
 
 				// Add fields..
-				foreach(Widget widget in templatePage.Widgets)
+				foreach(TallComponents.PDF.Forms.Widget widget in templatePage.Widgets)
 				{
 					TallComponents.PDF.Forms.Field field = widget.Field;
 					// Fields that already have a child of the same full name are kept as they are

@@ -6,16 +6,6 @@ namespace GarbeNo.PDFMergician.Core
 	using GarbeNo.PDFMergician.Expressions;
 	using System.Xml.Serialization;
 
-	public enum ParameterType
-	{
-		text,
-		number,
-		fractional,
-		boolean,
-		date,
-		time
-	}
-
 	public class Parameter
 	{
 		string name;

@@ -142,7 +142,7 @@ namespace GarbeNo.PDFMergician.Core
 			// line is drawn, each using the widget's vertical alignment.
 			if (multiline)
 			{
-				AddTargetPageShape(CreateShapes.addMultiLineTextBoxShapes(widget, x, y, text, widget.VerticalAlignment, 0));
+				AddTargetPageShape(CreateShapes.addMultiLineTextBoxShapes(widget, x, y, text, widget.VerticalAlignment, -1));
 			}
 			else
 			{

@@ -63,7 +63,9 @@ namespace GarbeNo.PDFMergician.Core
 					resolver.Log(Severity.Diagnostics, string.Format("Successfully wrote document '{0}' to '{1}'", resolver.Name, fileNameAsWritten));
 
 					Process defaultProcess = new Process();
-					defaultProcess.StartInfo.FileName = fileNameAsWritten;
+					// Mono's shell execute does not hand a document to the desktop's handler, so xdg-open is named.
+					defaultProcess.StartInfo.FileName = "xdg-open";
+					defaultProcess.StartInfo.Arguments = fileNameAsWritten;
 					defaultProcess.StartInfo.Verb = "open";
 					defaultProcess.Start();
 					// Blocks until the opened viewer exits, so the finally block deletes the file
