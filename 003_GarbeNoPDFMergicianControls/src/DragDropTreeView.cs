@@ -83,7 +83,7 @@ namespace GarbeNo.PDFMergician.Controls
 			HideInsertion();
 			if (newParent != null) 
 			{
-				newParent.Log(Severity.Information, "Dropped on " + newParent.Name);
+				newParent.Log(Severity.Info, "Dropped on " + newParent.Name);
 			}
 			// Drops whose target parent is null, such as above or below a root node, are ignored.
 			if (e.Data.GetDataPresent(typeof(MergeTreeNode)) && newParent != null)
@@ -99,7 +99,7 @@ namespace GarbeNo.PDFMergician.Controls
 					if (e.Effect == DragDropEffects.Move)
 					{
 						prevParent.Children.Remove(nodeDropped);
-						prevParent.Log(Severity.Information, "Removed " + nodeDropped.Name + " from " + prevParent.Name);
+						prevParent.Log(Severity.Info, "Removed " + nodeDropped.Name + " from " + prevParent.Name);
 						// Removing first shifts later siblings up. Moving index 1 to index 3 under
 						// the same parent must insert at 2.
 						if (prevParent == newParent && prevIndex < newIndex)
@@ -112,7 +112,7 @@ namespace GarbeNo.PDFMergician.Controls
 						nodeDropped = nodeDropped.DeepClone();
 					}
 					newParent.Children.Insert(newIndex, nodeDropped);
-					newParent.Log(Severity.Information, "Inserted " + nodeDropped.Name + " to " + newParent.Name + " at " + newIndex);
+					newParent.Log(Severity.Info, "Inserted " + nodeDropped.Name + " to " + newParent.Name + " at " + newIndex);
 				}
 			}
 			// Cleared so the next drag starts without a stale target.

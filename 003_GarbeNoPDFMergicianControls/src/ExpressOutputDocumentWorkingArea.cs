@@ -3,11 +3,11 @@ using System.Collections;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using VisualMerge.Framework;
 using GarbeNo.PDFMergician.Core;
 
 namespace GarbeNo.PDFMergician.Controls
 {
+	[NodeTypeDescriptor(typeof(OutputDocument))]
 	public class ExpressOutputDocumentWorkingArea : WorkingArea
 	{
         /// <summary>
@@ -174,16 +174,16 @@ namespace GarbeNo.PDFMergician.Controls
 		/// </summary>
 		private void InitializeComponent()
 		{
-            this.exportTypePanel = new VisualMerge.Framework.HeaderPanel();
+            this.exportTypePanel = new HeaderPanel();
             this.selectExportTypeControl = new GarbeNo.PDFMergician.Controls.ExpressSelectExportTypeControl();
             this.mainPanel = new System.Windows.Forms.Panel();
-            this.infoPanel = new VisualMerge.Framework.HeaderPanel();
+            this.infoPanel = new HeaderPanel();
             this.documentInfoControl = new GarbeNo.PDFMergician.Controls.DocumentInfoControl();
-            this.printSettingsPanel = new VisualMerge.Framework.HeaderPanel();
+            this.printSettingsPanel = new HeaderPanel();
             this.printSettingsControl = new GarbeNo.PDFMergician.Controls.PrintSettingsControl();
-            this.mailSettingsPanel = new VisualMerge.Framework.HeaderPanel();
+            this.mailSettingsPanel = new HeaderPanel();
             this.mailSettingsControl = new GarbeNo.PDFMergician.Controls.MailSettingsControl();
-            this.diskSettingsPanel = new VisualMerge.Framework.HeaderPanel();
+            this.diskSettingsPanel = new HeaderPanel();
             this.diskSettingsControl = new GarbeNo.PDFMergician.Controls.DiskSettingsControl();
             this.exportTypePanel.SuspendLayout();
             this.mainPanel.SuspendLayout();

@@ -43,10 +43,10 @@ namespace GarbeNo.PDFMergician.Controls
 				this.sqlExpression.Expression = dbDataSource.Command;
 				
 				// When tables cannot be listed, SQL mode is forced. Checking specifySQL raises its
-				// handler, which switches QueryMethod to SpecifySQL. In other cases the radio
+				// handler, which switches QueryMethod to SQL. In other cases the radio
 				// matches QueryMethod and the handler does nothing.
-				selectTable.Checked = dbDataSource.SupportsGetTables && dbDataSource.QueryMethod == QueryMethod.SelectTable;
-				specifySQL.Checked = !dbDataSource.SupportsGetTables || dbDataSource.QueryMethod == QueryMethod.SpecifySQL;
+				selectTable.Checked = dbDataSource.SupportsGetTables && dbDataSource.QueryMethod == QueryMethod.Table;
+				specifySQL.Checked = !dbDataSource.SupportsGetTables || dbDataSource.QueryMethod == QueryMethod.SQL;
 				tablesList.Enabled = dbDataSource.SupportsGetTables;
 				selectTable.Enabled = dbDataSource.SupportsGetTables;
 				
@@ -279,13 +279,13 @@ namespace GarbeNo.PDFMergician.Controls
 			bool visible = selectTable.Checked || specifySQL.Checked;
 			this.queryPanel.Visible = visible;
 
-			this.queryLabel.Text = dbDataSource.QueryMethod == QueryMethod.SelectTable ? "Database tables" : "SQL statement";
-			this.tablesList.Visible = dbDataSource.QueryMethod == QueryMethod.SelectTable;
-			this.sqlExpression.Visible = dbDataSource.QueryMethod == QueryMethod.SpecifySQL;
-			this.refreshTables.Visible = dbDataSource.QueryMethod == QueryMethod.SelectTable;
+			this.queryLabel.Text = dbDataSource.QueryMethod == QueryMethod.Table ? "Database tables" : "SQL statement";
+			this.tablesList.Visible = dbDataSource.QueryMethod == QueryMethod.Table;
+			this.sqlExpression.Visible = dbDataSource.QueryMethod == QueryMethod.SQL;
+			this.refreshTables.Visible = dbDataSource.QueryMethod == QueryMethod.Table;
 			this.preview.Visible = true;
 
-			if (dbDataSource.QueryMethod == QueryMethod.SelectTable)
+			if (dbDataSource.QueryMethod == QueryMethod.Table)
 			{
 				if (dbDataSource.Table != null)
 				{
@@ -298,7 +298,7 @@ namespace GarbeNo.PDFMergician.Controls
 				refreshTables.Top = preview.Top = tablesList.Bottom + 5;
 			}
 
-			if (dbDataSource.QueryMethod == QueryMethod.SpecifySQL)
+			if (dbDataSource.QueryMethod == QueryMethod.SQL)
 			{
 				// position the preview button under the sql expression
 				this.preview.Top = this.queryPanel.Height - this.preview.Height;
@@ -309,18 +309,18 @@ namespace GarbeNo.PDFMergician.Controls
 		{
 			// The comparison keeps a programmatic Checked change that already matches QueryMethod
 			// from writing it again and redoing the layout.
-			if (selectTable.Checked && dbDataSource.QueryMethod != QueryMethod.SelectTable)
+			if (selectTable.Checked && dbDataSource.QueryMethod != QueryMethod.Table)
 			{
-				dbDataSource.QueryMethod = QueryMethod.SelectTable;
+				dbDataSource.QueryMethod = QueryMethod.Table;
 				updateQueryControls();
 			}
 		}
 
 		private void specifiySQL_CheckedChanged(object sender, EventArgs e)
 		{
-			if (specifySQL.Checked && dbDataSource.QueryMethod != QueryMethod.SpecifySQL)
+			if (specifySQL.Checked && dbDataSource.QueryMethod != QueryMethod.SQL)
 			{
-				dbDataSource.QueryMethod = QueryMethod.SpecifySQL;
+				dbDataSource.QueryMethod = QueryMethod.SQL;
 				updateQueryControls();
 			}
 		}

@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using GarbeNo.PDFMergician.Core;
-using GarbeNo.PDFMergician.UI;
 using TallComponents.PDF;
 
 namespace GarbeNo.PDFMergician.Controls

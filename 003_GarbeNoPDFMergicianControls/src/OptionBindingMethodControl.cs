@@ -40,8 +40,8 @@ namespace GarbeNo.PDFMergician.Controls
 		public void SelectBindingMethod(BindingMethod bindingMethod)
 		{
 			this.bindingMethod = bindingMethod;
-			specifyOption.Checked = (bindingMethod == BindingMethod.byOptionExpression);
-			specifyBoolean.Checked = (bindingMethod == BindingMethod.byBooleanCondition);
+			specifyOption.Checked = (bindingMethod == BindingMethod.Option);
+			specifyBoolean.Checked = (bindingMethod == BindingMethod.Boolean);
 		}
 		#endregion
 
@@ -138,9 +138,9 @@ namespace GarbeNo.PDFMergician.Controls
 		{
 			// Only a real change is reported, so setting Checked from SelectBindingMethod does not
 			// feed back into the node.
-			if (specifyBoolean.Checked && this.bindingMethod != GarbeNo.PDFMergician.Core.BindingMethod.byBooleanCondition)
+			if (specifyBoolean.Checked && this.bindingMethod != GarbeNo.PDFMergician.Core.BindingMethod.Boolean)
 			{
-				this.fireBindingMethodChanged(GarbeNo.PDFMergician.Core.BindingMethod.byBooleanCondition);
+				this.fireBindingMethodChanged(this.bindingMethod = GarbeNo.PDFMergician.Core.BindingMethod.Boolean);
 			}
 		}
 
@@ -153,9 +153,9 @@ namespace GarbeNo.PDFMergician.Controls
 		{
 			// Same guard as the boolean handler: fires only when the expression method differs
 			// from the stored one.
-			if (specifyOption.Checked && this.bindingMethod != GarbeNo.PDFMergician.Core.BindingMethod.byOptionExpression)
+			if (specifyOption.Checked && this.bindingMethod != GarbeNo.PDFMergician.Core.BindingMethod.Option)
 			{
-				this.fireBindingMethodChanged(GarbeNo.PDFMergician.Core.BindingMethod.byOptionExpression);
+				this.fireBindingMethodChanged(this.bindingMethod = GarbeNo.PDFMergician.Core.BindingMethod.Option);
 			}
 		}
 

@@ -179,7 +179,7 @@ namespace GarbeNo.PDFMergician.Controls
 
 		private void autoBind_Click(object sender, System.EventArgs e)
 		{
-			AutoBindWizard wizard = new AutoBindWizard(page);
+			AutoBindWizard wizard = page.Project != null && page.Project.Creator == Edition.VisualMerge ? new ExpressAutoBindWizard(page) : new AutoBindWizard(page);
 			wizard.ShowDialog();
 		}
 	}

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 
 using GarbeNo.PDFMergician.Controls.TextBoxField;
 using GarbeNo.PDFMergician.Core;
-using GarbeNo.PDFMergician.Data;
 using GarbeNo.PDFMergician.Expressions;
 
 namespace GarbeNo.PDFMergician.Controls

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Data;
 using System.Windows.Forms;
 
-using GarbeNo.PDFMergician.Data;
 using GarbeNo.PDFMergician.Expressions;
 using GarbeNo.PDFMergician.Core;
 
@@ -205,9 +204,9 @@ namespace GarbeNo.PDFMergician.Controls
 		/// </summary>
 		private void selectPanel()
 		{
-			// The expression panel is shown only for byOptionExpression; every other method hides
+			// The expression panel is shown only for Option; every other method hides
 			// it.
-			this.optionPanel.Visible = ((OptionsField)radioButtonNode).BindingMethod == BindingMethod.byOptionExpression;
+			this.optionPanel.Visible = ((OptionsField)radioButtonNode).BindingMethod == BindingMethod.Option;
 		}
 
 

@@ -91,13 +91,13 @@ namespace GarbeNo.PDFMergician.Controls
 
 		public void SelectType(Type newType)
 		{
-			// Editions other than Full and Express select nothing.
+			// Editions other than PDFMergician and VisualMerge select nothing.
 			switch (edition)
 			{
-				case Edition.Full:
+				case Edition.PDFMergician:
 					fullControl.SelectType(newType);
 					break;
-				case Edition.Express:
+				case Edition.VisualMerge:
 					expressControl.SelectType(newType);
 					break;
 			}
@@ -123,10 +123,10 @@ namespace GarbeNo.PDFMergician.Controls
 
 		private void UpdateControls()
 		{
-			this.fullControl.Visible = edition == Edition.Full;
-			this.expressControl.Visible = edition == Edition.Express;
+			this.fullControl.Visible = edition == Edition.PDFMergician;
+			this.expressControl.Visible = edition == Edition.VisualMerge;
 
-			// Shrinks to the visible picker, for example 152 for Full and 40 for Express with the
+			// Shrinks to the visible picker, for example 152 for PDFMergician and 40 for VisualMerge with the
 			// designer sizes. Any other edition gives 0.
 			this.Height = PreferredHeight;
 		}
@@ -137,9 +137,9 @@ namespace GarbeNo.PDFMergician.Controls
 			{
 				switch (edition)
 				{
-					case Edition.Full:
+					case Edition.PDFMergician:
 						return fullControl.Height;
-					case Edition.Express:
+					case Edition.VisualMerge:
 						return expressControl.Height;
 					default:
 						return 0;

@@ -5,7 +5,6 @@ using System.Drawing.Design;
 using System.Windows.Forms;
 using GarbeNo.PDFMergician.Controls;
 using GarbeNo.PDFMergician.Core;
-using GarbeNo.PDFMergician.Core.Designer;
 using GarbeNo.PDFMergician.Expressions;
 
 namespace GarbeNo.PDFMergician.Controls

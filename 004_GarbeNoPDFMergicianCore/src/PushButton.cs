@@ -33,7 +33,7 @@ namespace GarbeNo.PDFMergician.Core
 
 		public PushButton()
 		{
-			text = new ComplexTextExpression();
+			Text = new ComplexTextExpression();
 		}
 
 		public PushButton(string name) : this()

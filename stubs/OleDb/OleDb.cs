@@ -23,7 +23,6 @@ namespace System.Data.OleDb
 	{
 		private string connectionString;
 		internal SqliteConnection Sqlite;
-		internal SqliteDataReader Reader;
 
 		public OleDbConnection(string connectionString)
 		{
@@ -89,11 +88,8 @@ namespace System.Data.OleDb
 
 		public void Close()
 		{
-			if (Reader != null && !Reader.IsClosed)
-				Reader.Close();
 			if (Sqlite != null)
 				Sqlite.Close();
-			Reader = null;
 			Sqlite = null;
 		}
 
@@ -250,7 +246,9 @@ namespace System.Data.OleDb
 
 		public OleDbDataReader ExecuteReader()
 		{
-			return new OleDbDataReader(Connection.Reader = Create().ExecuteReader());
+			using (SqliteCommand command = Create())
+			using (SqliteDataReader reader = command.ExecuteReader())
+				return new OleDbDataReader(reader);
 		}
 
 		public int ExecuteNonQuery()
@@ -260,24 +258,43 @@ namespace System.Data.OleDb
 		}
 	}
 
+	/// <summary>
+	/// Holds the rows read at once, so no lock stays on the file while they are walked: Jet lets
+	/// another connection (an SQLCommand) write to the table meanwhile.
+	/// </summary>
 	public sealed class OleDbDataReader
 	{
-		private SqliteDataReader reader;
+		private string[] names;
+		private string[] types;
+		private List<object[]> rows = new List<object[]>();
+		private int row = -1;
 
 		internal OleDbDataReader(SqliteDataReader reader)
 		{
-			this.reader = reader;
+			names = new string[reader.FieldCount];
+			types = new string[reader.FieldCount];
+			for (int i = 0; i < names.Length; i++)
+			{
+				names[i] = reader.GetName(i);
+				types[i] = reader.GetDataTypeName(i);
+			}
+			while (reader.Read())
+			{
+				object[] values = new object[names.Length];
+				reader.GetValues(values);
+				rows.Add(values);
+			}
 		}
 
-		public int FieldCount => reader.FieldCount;
+		public int FieldCount => names.Length;
 
-		public object this[int index] => reader[index];
+		public object this[int index] => rows[row][index];
 
-		public string GetName(int index) => reader.GetName(index);
+		public string GetName(int index) => names[index];
 
-		public string GetDataTypeName(int index) => reader.GetDataTypeName(index);
+		public string GetDataTypeName(int index) => types[index];
 
-		public bool Read() => reader.Read();
+		public bool Read() => ++row < rows.Count;
 	}
 
 	public sealed class OleDbDataAdapter

@@ -69,13 +69,16 @@ namespace TallComponents.PDF.ReaderControls
 						BitmapData bits = bitmap.LockBits(new Rectangle(Point.Empty, bitmap.Size), ImageLockMode.WriteOnly, bitmap.PixelFormat);
 						Marshal.Copy(bgra, 0, bits.Scan0, System.Math.Min(bgra.Length, bits.Stride * bitmap.Height));
 						bitmap.UnlockBits(bits);
-						// The page unit is 1/100 inch; the transformation works in points.
+						// The page unit is 1/100 inch; the transformation works in points. Mono keeps one
+						// Graphics for all pages, so each page restores its state.
+						GraphicsState state = e.Graphics.Save();
 						e.Graphics.ScaleTransform(100f / 72, 100f / 72);
 						if (settings.PrintTransformation != null)
 						{
 							e.Graphics.MultiplyTransform(settings.PrintTransformation);
 						}
 						e.Graphics.DrawImage(bitmap, 0, 0, (float)(bitmap.Width / SCALE), (float)(bitmap.Height / SCALE));
+						e.Graphics.Restore(state);
 					}
 					e.HasMorePages = ++index < reader.GetPageCount();
 				};

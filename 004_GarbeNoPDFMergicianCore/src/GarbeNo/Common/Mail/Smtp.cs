@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Net.Mail;
 using System.Web.Mail;
 
@@ -31,7 +32,8 @@ namespace GarbeNo.Common.Mail
 					mail.IsBodyHtml = message.BodyFormat == MailFormat.Html;
 					foreach (MailAttachment attachment in message.Attachments)
 					{
-						mail.Attachments.Add(new Attachment(attachment.Filename));
+						// Read into memory: Mono's MailMessage.Dispose leaves an attachment's file open.
+						mail.Attachments.Add(new Attachment(new MemoryStream(File.ReadAllBytes(attachment.Filename)), Path.GetFileName(attachment.Filename)));
 					}
 					string[] server = smtpServer.Split(':');
 					using (SmtpClient client = new SmtpClient(server[0], server.Length > 1 ? int.Parse(server[1]) : 25))

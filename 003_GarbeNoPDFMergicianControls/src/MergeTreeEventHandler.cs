@@ -1,0 +1,4 @@
+namespace GarbeNo.PDFMergician.Controls
+{
+	public delegate void MergeTreeEventHandler(object sender, MergeTreeEventArgs e);
+}

@@ -1,0 +1,4 @@
+namespace GarbeNo.PDFMergician.Controls
+{
+	public delegate void MessageEventHandler(object sender, MessageEventArgs args);
+}
