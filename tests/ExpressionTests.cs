@@ -1,8 +1,8 @@
 using System;
 using System.CodeDom.Compiler;
-using System.Collections.Generic;
 using System.IO;
 using System.Xml.Serialization;
+using GarbeNo.PDFMergician.Core;
 using GarbeNo.PDFMergician.Expressions;
 using Xunit;
 
@@ -10,36 +10,27 @@ namespace GarbeNo.Tests
 {
 	public class ExpressionTests
 	{
-		// A node named Name whose queries are looked up in Values; FindNode(null) gives the root.
-		class Node : IExpressionResolver
-		{
-			public string Name;
-			public Node Parent;
-			public Dictionary<string, object> Values = new Dictionary<string, object>();
-			public Action OnPreview;
-			public IExpressionResolver FindNode(string n)
-			{
-				for (Node p = this; p != null; p = p.Parent)
-					if (n == null ? p.Parent == null : p.Name == n)
-						return p;
-				return null;
-			}
-			public Type GetDataType(string q) { return null; }
-			public string[] GetNodeNames() { return null; }
-			public string[] GetQueries(string n, string q) { return null; }
-			public object ResolveQuery(string q) { return Values[q]; }
-			public void Preview() { OnPreview(); }
-			public void SetDirty() {}
-		}
+		// Project (parameter Title) > Data Orders (an XML file, on its first record) > TextBox Box.
+		static readonly string xml = Path.GetTempFileName();
 
-		static Node Tree()
+		static TextBox Tree()
 		{
-			Node root = new Node { Name = "Project" };
-			root.Values["Title"] = "Report";
-			Node orders = new Node { Name = "Orders", Parent = root };
-			orders.Values["Item[1]/@id"] = 7;
-			orders.Values["Total"] = 250;
-			return orders;
+			File.WriteAllText(xml, "<Orders><Order><Item id='7'/><Total>250</Total></Order><Order><Total>9</Total></Order></Orders>");
+			Project project = new Project { Name = "Project" };
+			Parameter title = new Parameter { Name = "Title" };
+			project.Parameters.Add(title);
+			title.Value = "Report";
+			Data orders = new Data { Name = "Orders" };
+			project.Children.Add(orders);
+			XmlDataSource source = new XmlDataSource();
+			orders.DataSource = source;
+			source.Path.Text = xml;
+			source.XPath.Text = "/Orders/Order";
+			TextBox box = new TextBox("Box");
+			orders.Children.Add(box);
+			source.Reset();
+			source.Next();
+			return box;
 		}
 
 		static object Eval(Expression e, string text)
@@ -54,7 +45,7 @@ namespace GarbeNo.Tests
 		{
 			Assert.Equal("Report #7", Eval(new ComplexTextExpression(), "$[Title] #$[Orders:Item[1]/@id]"));
 			Assert.Equal("Total: 500 EUR", Eval(new SQLExpression(), "Total: {$[Orders:Total] * 2} EUR"));
-			Assert.Equal(250, Eval(new SimpleObjectExpression(), "$[Orders:Total]"));
+			Assert.Equal(250.0, Eval(new SimpleObjectExpression(), "$[Orders:number(Total)]"));
 			Assert.Throws<ExpressionResolverException>(() => Eval(new ComplexTextExpression(), "$[Nowhere:x]"));
 		}
 
@@ -84,10 +75,9 @@ namespace GarbeNo.Tests
 		[Fact]
 		public void PreviewCollectsValuesOfTheWalk()
 		{
-			Node orders = Tree();
-			ComplexTextExpression e = new ComplexTextExpression(orders) { Text = "#$[Orders:Total]" };
-			orders.OnPreview = () => { e.Evaluate(); orders.Values["Total"] = 9; e.Evaluate(); };
-			Assert.Equal(new object[] { "#250", "#9" }, PreviewCollection.Create(e).ToArray());
+			TextBox box = Tree();
+			box.Text.Text = "#$[Orders:Total]";
+			Assert.Equal(new object[] { "#250", "#9" }, PreviewCollection.Create(box.Text).ToArray());
 		}
 
 		[Fact]
