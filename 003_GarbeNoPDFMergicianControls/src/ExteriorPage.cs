@@ -6,7 +6,7 @@ namespace GarbeNo.PDFMergician.Controls
 {
 	/// <summary>
 	/// The welcome and finish pages of a Wizard: a background image on the left, with a header
-	/// and a summary beside it.
+	/// and a summary beside it. Docked to the top, so it spans the wizard as the form scales.
 	/// </summary>
 	public class ExteriorPage : System.Windows.Forms.UserControl
 	{
@@ -100,6 +100,7 @@ namespace GarbeNo.PDFMergician.Controls
 			this.Controls.Add(this.summaryLabel);
 			this.Controls.Add(this.headerLabel);
 			this.Controls.Add(this.background);
+			this.Dock = System.Windows.Forms.DockStyle.Top;
 			this.Name = "ExteriorPage";
 			this.Size = new System.Drawing.Size(497, 312);
 			this.ResumeLayout(false);

@@ -116,6 +116,7 @@ namespace GarbeNo.PDFMergician.Controls
 			// InteriorPage
 			// 
 			this.Controls.Add(this.headerPanel);
+			this.Dock = System.Windows.Forms.DockStyle.Top;
 			this.Name = "InteriorPage";
 			this.Size = new System.Drawing.Size(497, 312);
 			this.headerPanel.ResumeLayout(false);

@@ -190,7 +190,7 @@ namespace GarbeNo.PDFMergician.Controls
                 if(control != null)
                 {
                     Image icon = control.GetIconForNode(node);
-                    object index = iconIndexes[icon];
+                    object index = icon == null ? null : iconIndexes[icon];
                     if(index != null)
                     {
                         return (int)index;

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Threading;
 using System.Windows.Forms;
 using GarbeNo.Merge.Preferences;
+using GarbeNo.Merge.Samples;
 using GarbeNo.PDFMergician.Controls;
 using GarbeNo.PDFMergician.Core;
 using GarbeNo.PDFMergician.Framework;
@@ -22,8 +23,8 @@ namespace GarbeNo.Merge
 		private Splitter logSplitter;
 		private Panel workPanel;
 		private MainMenu mainMenu;
-		private MenuItem fileMenu, newItem, openItem, saveItem, saveAsItem, exitItem;
-		private MenuItem nodeMenu, addMenu, addPageItem, deleteItem;
+		private MenuItem fileMenu, newItem, openItem, sampleItem, saveItem, saveAsItem, exitItem;
+		private MenuItem nodeMenu, addMenu, addPageItem, pageSettingsItem, deleteItem;
 		private MenuItem mergeMenu, mergeItem, cancelItem, previewItem;
 		private System.ComponentModel.Container components = null;
 
@@ -58,12 +59,14 @@ namespace GarbeNo.Merge
 			this.fileMenu = new System.Windows.Forms.MenuItem("&File");
 			this.newItem = new System.Windows.Forms.MenuItem("&New", new System.EventHandler(this.newItem_Click), System.Windows.Forms.Shortcut.CtrlN);
 			this.openItem = new System.Windows.Forms.MenuItem("&Open...", new System.EventHandler(this.openItem_Click), System.Windows.Forms.Shortcut.CtrlO);
+			this.sampleItem = new System.Windows.Forms.MenuItem("Open Sa&mple...", new System.EventHandler(this.sampleItem_Click));
 			this.saveItem = new System.Windows.Forms.MenuItem("&Save", new System.EventHandler(this.saveItem_Click), System.Windows.Forms.Shortcut.CtrlS);
 			this.saveAsItem = new System.Windows.Forms.MenuItem("Save &As...", new System.EventHandler(this.saveAsItem_Click));
 			this.exitItem = new System.Windows.Forms.MenuItem("E&xit", new System.EventHandler(this.exitItem_Click));
 			this.nodeMenu = new System.Windows.Forms.MenuItem("&Node");
 			this.addMenu = new System.Windows.Forms.MenuItem("&Add");
 			this.addPageItem = new System.Windows.Forms.MenuItem("Add &Pages from PDF form...", new System.EventHandler(this.addPageItem_Click));
+			this.pageSettingsItem = new System.Windows.Forms.MenuItem("Page &Settings...", new System.EventHandler(this.pageSettingsItem_Click));
 			this.deleteItem = new System.Windows.Forms.MenuItem("&Delete", new System.EventHandler(this.deleteItem_Click), System.Windows.Forms.Shortcut.Del);
 			this.mergeMenu = new System.Windows.Forms.MenuItem("&Merge");
 			this.mergeItem = new System.Windows.Forms.MenuItem("&Merge", new System.EventHandler(this.mergeItem_Click), System.Windows.Forms.Shortcut.F5);
@@ -73,10 +76,10 @@ namespace GarbeNo.Merge
 			// 
 			// mainMenu
 			// 
-			this.fileMenu.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] { this.newItem, this.openItem, this.saveItem, this.saveAsItem, this.exitItem });
+			this.fileMenu.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] { this.newItem, this.openItem, this.sampleItem, this.saveItem, this.saveAsItem, this.exitItem });
 			this.addMenu.MenuItems.Add("-");
 			this.addMenu.Popup += new System.EventHandler(this.addMenu_Popup);
-			this.nodeMenu.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] { this.addMenu, this.addPageItem, this.deleteItem });
+			this.nodeMenu.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] { this.addMenu, this.addPageItem, this.pageSettingsItem, this.deleteItem });
 			this.nodeMenu.Popup += new System.EventHandler(this.nodeMenu_Popup);
 			this.cancelItem.Enabled = false;
 			this.mergeMenu.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] { this.mergeItem, this.cancelItem, this.previewItem });
@@ -176,6 +179,21 @@ namespace GarbeNo.Merge
 		public void Open(string path)
 		{
 			SetProject(Project.Load(path));
+		}
+
+		/// <summary>
+		/// Copies the bundled samples into the folder and opens the sample project.
+		/// </summary>
+		public void OpenSample(string folder)
+		{
+			SampleProjects.Copy(folder);
+			foreach (string name in SampleProjects.ResourceNames)
+			{
+				if (name.EndsWith(".pmf"))
+				{
+					Open(System.IO.Path.Combine(folder, name));
+				}
+			}
 		}
 
 		public void SaveAs(string path)
@@ -362,6 +380,18 @@ namespace GarbeNo.Merge
 			}
 		}
 
+		private void sampleItem_Click(object sender, EventArgs e)
+		{
+			using (FolderBrowserDialog dialog = new FolderBrowserDialog())
+			{
+				dialog.Description = "Folder for the sample files";
+				if (ConfirmLoseChanges() && dialog.ShowDialog(this) == DialogResult.OK)
+				{
+					OpenSample(dialog.SelectedPath);
+				}
+			}
+		}
+
 		private void saveItem_Click(object sender, EventArgs e)
 		{
 			if (project.Path.Length == 0)
@@ -395,6 +425,7 @@ namespace GarbeNo.Merge
 		{
 			MergeNode selected = treeView.SelectedMergeNode;
 			addPageItem.Enabled = selected != null && selected.IsChildTypeAllowed(typeof(Page));
+			pageSettingsItem.Enabled = selected is Page;
 			deleteItem.Enabled = selected != null && selected.Parent != null;
 		}
 
@@ -452,6 +483,23 @@ namespace GarbeNo.Merge
 			}
 		}
 
+		/// <summary>
+		/// The page working area shows no settings, so they open in a dialog of their own.
+		/// </summary>
+		private void pageSettingsItem_Click(object sender, EventArgs e)
+		{
+			using (Form dialog = new Form())
+			{
+				BasicPageWorkingArea area = new BasicPageWorkingArea();
+				area.Dock = DockStyle.Fill;
+				area.MergeNode = treeView.SelectedMergeNode;
+				dialog.Text = "Page Settings";
+				dialog.ClientSize = new System.Drawing.Size(360, 200);
+				dialog.Controls.Add(area);
+				dialog.ShowDialog(this);
+			}
+		}
+
 		private void deleteItem_Click(object sender, EventArgs e)
 		{
 			MergeNode selected = treeView.SelectedMergeNode;
@@ -501,9 +549,17 @@ namespace GarbeNo.Merge
 			}
 		}
 
+		/// <summary>
+		/// A page working area with no field selected stands for its page.
+		/// </summary>
 		private void workingArea_MergeNodeChanged(object sender, EventArgs e)
 		{
-			treeView.SelectedMergeNode = ((WorkingArea)sender).MergeNode;
+			MergeNode node = ((WorkingArea)sender).MergeNode;
+			if (node == null && sender is PageFieldWorkingArea)
+			{
+				node = ((PageFieldWorkingArea)sender).Page;
+			}
+			treeView.SelectedMergeNode = node;
 		}
 
 		private void workingArea_FieldHover(object sender, MergeTreeEventArgs e)
