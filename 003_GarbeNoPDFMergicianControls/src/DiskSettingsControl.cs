@@ -6,7 +6,6 @@ namespace GarbeNo.PDFMergician.Controls
 	/// <summary>
 	/// Edits the folder, file name and overwrite settings of a DiskExporter.
 	/// </summary>
-	[ExporterDescriptor(typeof(DiskExporter))]
 	public class DiskSettingsControl : ExporterSettingsControl
 	{
 		private System.Windows.Forms.Label folderLabel;

@@ -6,7 +6,6 @@ namespace GarbeNo.PDFMergician.Controls
 	/// <summary>
 	/// Edits the server, addresses, subject, attachment name and body of a MailExporter.
 	/// </summary>
-	[ExporterDescriptor(typeof(MailExporter))]
 	public class MailSettingsControl : ExporterSettingsControl
 	{
 		private System.Windows.Forms.Label smtpServerLabel;

@@ -1,0 +1,131 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using GarbeNo.Merge.Samples;
+using GarbeNo.PDFMergician.Controls;
+using GarbeNo.PDFMergician.Core;
+using GarbeNo.PDFMergician.Expressions;
+using Xunit;
+using Button = System.Windows.Forms.Button;
+using CheckBox = System.Windows.Forms.CheckBox;
+using TextBox = GarbeNo.PDFMergician.Core.TextBox;
+
+namespace GarbeNo.Tests
+{
+	// The designer's controls as the program joins them, on a form under Xvfb.
+	[Collection("UI")]
+	public class ControlsTests : IDisposable
+	{
+		const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
+		readonly string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+		readonly Form form = new Form { Size = new Size(900, 700) };
+		readonly Project project = new Project { Name = "Project" };
+		readonly OutputDocument doc = new OutputDocument { Name = "Doc" };
+		readonly Page page;
+
+		public ControlsTests()
+		{
+			SampleProjects.Copy(dir);
+			page = new Page(Path.Combine(dir, "SampleForm.pdf"), 0);
+			project.Children.Add(doc);
+		}
+
+		public void Dispose()
+		{
+			form.Dispose();
+			Directory.Delete(dir, true);
+		}
+
+		void Show(Control control)
+		{
+			control.Dock = DockStyle.Fill;
+			form.Controls.Add(control);
+			form.Show();
+			Application.DoEvents();
+		}
+
+		[Fact]
+		public void EachRegisteredNodeTypeGetsItsWorkingArea()
+		{
+			var registered = typeof(WorkingArea).Assembly.GetTypes().SelectMany(t => t.GetCustomAttributes(typeof(NodeTypeDescriptorAttribute), false)
+				.Cast<NodeTypeDescriptorAttribute>().Select(a => new { Area = t, a.NodeType, a.ControlType })).ToList();
+			Assert.Contains(registered, r => r.NodeType == typeof(Option) && r.ControlType == NodeControlType.TopLevel);
+			foreach (var r in registered)
+			{
+				MergeNode node = (MergeNode) Activator.CreateInstance(r.NodeType);
+				Assert.IsType(r.Area, NodeTypeDescriptors.GetControl(r.ControlType, node));
+				// A type without its own top level area falls back to its default one.
+				if (!registered.Any(o => o.NodeType == r.NodeType && o.ControlType == NodeControlType.TopLevel))
+					Assert.IsType(r.Area, NodeTypeDescriptors.GetControl(NodeControlType.TopLevel, node));
+			}
+		}
+
+		[Fact]
+		public void AutoBindWizardBindsMatchingFields()
+		{
+			File.WriteAllText(Path.Combine(dir, "people.csv"), "Name,size,Country\nAnna,M,NO\n");
+			Data data = new Data { Name = "D" };
+			doc.Children.Add(data);
+			data.DataSource = new CSVDataSource { Folder = new ComplexTextExpression { Text = dir }, QueryMethod = QueryMethod.Table, Table = "people#csv" };
+			data.Children.Add(page);
+			AutoBindWizard wizard = new AutoBindWizard(page);
+			wizard.Show();
+			Application.DoEvents();
+			wizard.NextButton.PerformClick();
+			((CheckBox) wizard.Controls.Find("matchCaseCheck", true)[0]).Checked = true;
+			wizard.NextButton.PerformClick();
+			((Button) wizard.Controls.Find("goButton", true)[0]).PerformClick();
+			for (int i = 0; i < 3000 && !wizard.NextButton.Enabled; i++)
+			{
+				System.Threading.Thread.Sleep(10);
+				Application.DoEvents();
+			}
+			// One template page per pair of field types, then the confirm page.
+			ListView confirm = null;
+			for (int i = 0; i < 5 && confirm == null; i++)
+			{
+				wizard.NextButton.PerformClick();
+				confirm = (ListView) wizard.Controls.Find("bindingsListView", true).FirstOrDefault();
+			}
+			Application.DoEvents();
+			// Matched by name, in case: "size" is no match for Size.
+			Assert.Equal(new[] { "Name", "Country" }, confirm.Items.Cast<ListViewItem>().Select(i => i.Text));
+			for (int i = 0; i < 5 && wizard.Visible; i++)
+				wizard.NextButton.PerformClick();
+			Assert.Equal("$[D:Name]", ((TextBox) page.Children["Name"]).Text.Text);
+		}
+
+		[Fact]
+		public void ClickOnAFieldInThePageViewerSelectsItsNode()
+		{
+			PageFieldWorkingArea area = new PageFieldWorkingArea();
+			Show(area);
+			area.Page = page;
+			PageViewer viewer = (PageViewer) typeof(PageFieldWorkingArea).GetField("pageViewer", Private).GetValue(area);
+			float[] p = new iTextSharp.text.pdf.PdfReader(page.Path.Text).AcroFields.GetFieldPositions("Country");
+			RectangleF r = (RectangleF) typeof(PageViewer).GetMethod("ToScreen", Private).Invoke(viewer, new object[] { p[1], p[4], p[3] - p[1], p[4] - p[2] });
+			typeof(PageViewer).GetMethod("OnMouseDown", Private).Invoke(viewer, new object[] { new MouseEventArgs(MouseButtons.Left, 1, (int) (r.X + r.Width / 2), (int) (r.Y + r.Height / 2), 0) });
+			Assert.Same(page.Children["Country"], area.MergeNode);
+		}
+
+		[Fact]
+		public void TreeFollowsAddedRenamedAndRemovedNodes()
+		{
+			MergeTreeView tree = new MergeTreeView { Root = project };
+			Show(tree);
+			TreeNode docNode = tree.Nodes[0].Nodes[0];
+			Data data = new Data { Name = "D" };
+			doc.Children.Add(data);
+			data.Children.Add(page);
+			Assert.Equal(new[] { "D" }, docNode.Nodes.Cast<TreeNode>().Select(n => n.Text));
+			Assert.Equal(page.Children.Count, docNode.Nodes[0].Nodes[0].Nodes.Count);
+			data.Name = "E";
+			Assert.Equal("E", docNode.Nodes[0].Text);
+			doc.Children.Remove(data);
+			Assert.Empty(docNode.Nodes);
+		}
+	}
+}
