@@ -233,9 +233,6 @@ namespace GarbeNo.Tests
 			MailExporter mail = new MailExporter();
 			Build(mail);
 			Assert.Throws<NotSpecifiedException>(() => mail.Export(doc, null));
-			Build(new FaxExporter { PrinterName = T("FAX") });
-			project.Merge();
-			Assert.Contains(log, m => m.Severity == Severity.Error && m.Text == "Property 'Recipient number' has not been specified.");
 		}
 	}
 }

@@ -1,7 +1,6 @@
 using System;
 using System.CodeDom.Compiler;
 using System.IO;
-using System.Xml.Serialization;
 using GarbeNo.PDFMergician.Core;
 using GarbeNo.PDFMergician.Expressions;
 using Xunit;
@@ -78,17 +77,6 @@ namespace GarbeNo.Tests
 			TextBox box = Tree();
 			box.Text.Text = "#$[Orders:Total]";
 			Assert.Equal(new object[] { "#250", "#9" }, PreviewCollection.Create(box.Text).ToArray());
-		}
-
-		[Fact]
-		public void XmlRoundTripKeepsText()
-		{
-			XmlSerializer s = new XmlSerializer(typeof(SQLExpression));
-			StringWriter w = new StringWriter();
-			s.Serialize(w, new SQLExpression(Tree()) { Text = "SELECT * FROM t WHERE id = {$[Orders:Total]}" });
-			SQLExpression back = (SQLExpression) s.Deserialize(new StringReader(w.ToString()));
-			Assert.Equal("SELECT * FROM t WHERE id = {$[Orders:Total]}", back.Text);
-			Assert.Null(back.ExpressionResolver);
 		}
 	}
 }

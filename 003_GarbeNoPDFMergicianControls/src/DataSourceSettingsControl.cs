@@ -1,5 +1,3 @@
-using System;
-using System.Windows.Forms;
 using GarbeNo.PDFMergician.Core;
 
 namespace GarbeNo.PDFMergician.Controls

@@ -1,4 +1,3 @@
-using System;
 using GarbeNo.PDFMergician.Core;
 
 namespace GarbeNo.PDFMergician.Controls

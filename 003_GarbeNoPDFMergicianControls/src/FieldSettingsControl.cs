@@ -1,5 +1,4 @@
 using System;
-using System.Windows.Forms;
 using GarbeNo.Common.Controls;
 using GarbeNo.PDFMergician.Core;
 

@@ -1,6 +1,3 @@
-using System;
-using System.ComponentModel;
-using System.Windows.Forms;
 using GarbeNo.PDFMergician.Core;
 
 namespace GarbeNo.PDFMergician.Controls

@@ -1,5 +1,4 @@
 using System;
-using System.Windows.Forms;
 using GarbeNo.PDFMergician.Core;
 
 namespace GarbeNo.PDFMergician.Controls

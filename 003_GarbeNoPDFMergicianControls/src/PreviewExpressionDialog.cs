@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.Windows.Forms;
 using GarbeNo.PDFMergician.Core;
 using GarbeNo.PDFMergician.Expressions;
 

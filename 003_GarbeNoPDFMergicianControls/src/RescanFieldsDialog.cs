@@ -1,6 +1,4 @@
-using System;
 using System.Collections;
-using System.Windows.Forms;
 using GarbeNo.PDFMergician.Core;
 
 namespace GarbeNo.PDFMergician.Controls

@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using System.Windows.Forms;
 using GarbeNo.PDFMergician.Core;
 
 namespace GarbeNo.PDFMergician.Controls

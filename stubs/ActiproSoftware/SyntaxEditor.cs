@@ -105,7 +105,7 @@ namespace ActiproSoftware.SyntaxEditor
 		public List<LexicalPatternGroup> LexicalPatternGroups { get; } = new List<LexicalPatternGroup>();
 	}
 
-	public class KeyPressTrigger : IKeyed
+	public class KeyPressTrigger
 	{
 		internal char Character;
 		public KeyPressTrigger( string key, bool ignoreCase, char character )
@@ -117,10 +117,9 @@ namespace ActiproSoftware.SyntaxEditor
 		public List<LexicalState> ValidLexicalStates { get; } = new List<LexicalState>();
 	}
 
-	public class SyntaxLanguage : IKeyed
+	public class SyntaxLanguage
 	{
-		public SyntaxLanguage( string key, bool secure ) { Key = key; }
-		public string Key { get; private set; }
+		public SyntaxLanguage( string key, bool secure ) {}
 		public KeyedList<HighlightingStyle> HighlightingStyles { get; } = new KeyedList<HighlightingStyle>();
 		public KeyedList<LexicalState> LexicalStates { get; } = new KeyedList<LexicalState>();
 		public List<KeyPressTrigger> Triggers { get; } = new List<KeyPressTrigger>();

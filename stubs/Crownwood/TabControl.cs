@@ -7,7 +7,7 @@ using Crownwood.DotNetMagic.Common;
 
 namespace Crownwood.DotNetMagic.Common
 {
-	public enum VisualStyle { Plain, Flat }
+	public enum VisualStyle { Plain }
 }
 
 namespace Crownwood.DotNetMagic.Controls
@@ -22,7 +22,6 @@ namespace Crownwood.DotNetMagic.Controls
 	{
 		private TabPage selected;
 		private HideTabsModes hideTabsMode;
-		private VisualStyle style;
 
 		public event SelectTabHandler SelectionChanged;
 
@@ -53,16 +52,7 @@ namespace Crownwood.DotNetMagic.Controls
 			}
 		}
 
-		/// <summary>Flat draws the tabs as flat buttons.</summary>
-		public VisualStyle Style
-		{
-			get { return style; }
-			set
-			{
-				style = value;
-				base.Appearance = value == VisualStyle.Flat ? TabAppearance.FlatButtons : TabAppearance.Normal;
-			}
-		}
+		public VisualStyle Style { get; set; }
 
 		public override Rectangle DisplayRectangle
 		{

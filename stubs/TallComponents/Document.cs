@@ -51,12 +51,6 @@ namespace TallComponents.PDF
 			writer.Flush();
 		}
 
-		public void Write(Stream stream)
-		{
-			byte[] b = Build();
-			stream.Write(b, 0, b.Length);
-		}
-
 		/// <summary>
 		/// Stamps each page's source PDF with its field values, flattening and overlays, keeps that
 		/// page alone, joins the pages with their fields, then sets the info and signs.

@@ -46,10 +46,7 @@ namespace TallComponents.PDF.ReaderControls
 			using (IDocReader reader = DocLib.Instance.GetDocReader(data, new PageDimensions(SCALE)))
 			using (PrintDocument print = new PrintDocument())
 			{
-				if (settings.PrinterSettings != null)
-				{
-					print.PrinterSettings = settings.PrinterSettings;
-				}
+				print.PrinterSettings = settings.PrinterSettings;
 				print.PrinterSettings.Copies = (short)settings.Copies;
 				if (settings.PaperSize != null)
 				{
@@ -73,10 +70,7 @@ namespace TallComponents.PDF.ReaderControls
 						// Graphics for all pages, so each page restores its state.
 						GraphicsState state = e.Graphics.Save();
 						e.Graphics.ScaleTransform(100f / 72, 100f / 72);
-						if (settings.PrintTransformation != null)
-						{
-							e.Graphics.MultiplyTransform(settings.PrintTransformation);
-						}
+						e.Graphics.MultiplyTransform(settings.PrintTransformation);
 						e.Graphics.DrawImage(bitmap, 0, 0, (float)(bitmap.Width / SCALE), (float)(bitmap.Height / SCALE));
 						e.Graphics.Restore(state);
 					}

@@ -52,7 +52,7 @@ namespace TallComponents.PDF.Shapes
 {
 	public enum HorizontalAlignment { Left, Center, Right }
 	public enum DockStyle { None, Top }
-	public enum Compression { None, Flate }
+	public enum Compression { None }
 
 	/// <summary>X and Y place the shape in its parent; Rotation turns it clockwise about that point.</summary>
 	public abstract class Shape
@@ -363,7 +363,7 @@ namespace TallComponents.PDF.Shapes
 	public class ImageShape : Shape
 	{
 		Bitmap bitmap;
-		public bool KeepAspectRatio = true;
+		public bool KeepAspectRatio;
 		public Compression Compression;
 
 		public ImageShape(Bitmap bitmap, bool cache)
@@ -377,10 +377,7 @@ namespace TallComponents.PDF.Shapes
 		{
 			System.IO.MemoryStream ms = new System.IO.MemoryStream();
 			bitmap.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
-			double w = Width, h = Height;
-			if (KeepAspectRatio) w = Math.Min(w, h * bitmap.Width / bitmap.Height);
-			if (KeepAspectRatio) h = w * bitmap.Height / bitmap.Width;
-			cb.AddImage(iTextSharp.text.Image.GetInstance(ms.ToArray()), (float)w, 0, 0, (float)h, 0, 0);
+			cb.AddImage(iTextSharp.text.Image.GetInstance(ms.ToArray()), (float)Width, 0, 0, (float)Height, 0, 0);
 		}
 	}
 }
