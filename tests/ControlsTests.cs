@@ -103,12 +103,15 @@ namespace GarbeNo.Tests
 		{
 			PageFieldWorkingArea area = new PageFieldWorkingArea();
 			Show(area);
+			// Under a Data node with no source yet, the field's data tab has no fields to list.
+			doc.Children.Add(new Data { Name = "D" });
+			doc.Children["D"].Children.Add(page);
 			area.Page = page;
 			PageViewer viewer = (PageViewer) typeof(PageFieldWorkingArea).GetField("pageViewer", Private).GetValue(area);
-			float[] p = new iTextSharp.text.pdf.PdfReader(page.Path.Text).AcroFields.GetFieldPositions("Country");
+			float[] p = new iTextSharp.text.pdf.PdfReader(page.Path.Text).AcroFields.GetFieldPositions("Name");
 			RectangleF r = (RectangleF) typeof(PageViewer).GetMethod("ToScreen", Private).Invoke(viewer, new object[] { p[1], p[4], p[3] - p[1], p[4] - p[2] });
 			typeof(PageViewer).GetMethod("OnMouseDown", Private).Invoke(viewer, new object[] { new MouseEventArgs(MouseButtons.Left, 1, (int) (r.X + r.Width / 2), (int) (r.Y + r.Height / 2), 0) });
-			Assert.Same(page.Children["Country"], area.MergeNode);
+			Assert.Same(page.Children["Name"], area.MergeNode);
 		}
 
 		[Fact]

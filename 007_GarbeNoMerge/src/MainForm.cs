@@ -463,7 +463,6 @@ namespace GarbeNo.Merge
 				node.Name = type.Name;
 			}
 			selected.Children.Add(node);
-			treeView.SelectedMergeNode = node;
 		}
 
 		private void addPageItem_Click(object sender, EventArgs e)
@@ -477,7 +476,9 @@ namespace GarbeNo.Merge
 					int count = Page.GetPageCount(dialog.FileName);
 					for (int index = 0; index < count; index++)
 					{
-						selected.Children.Add(new Page(dialog.FileName, index));
+						Page page = new Page(dialog.FileName, index);
+						page.Name = string.Format("{0} {1}", System.IO.Path.GetFileNameWithoutExtension(dialog.FileName), index + 1);
+						selected.Children.Add(page);
 					}
 				}
 			}

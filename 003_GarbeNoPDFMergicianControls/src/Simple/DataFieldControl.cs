@@ -44,8 +44,8 @@ namespace GarbeNo.PDFMergician.Controls.Simple
 		{
 			Data data = GetDataNode(fieldNode);
 
-			// A field with no Data ancestor gets an empty list.
-			if (data == null)
+			// A field with no Data ancestor, or whose Data node has no source yet, gets an empty list.
+			if (data == null || data.DataSource == null)
 				return;
 
 			string[] queries = fieldNode.GetQueries(data.Name, null);
