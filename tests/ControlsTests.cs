@@ -115,6 +115,13 @@ namespace GarbeNo.Tests
 		}
 
 		[Fact]
+		public void ExpressionPreviewEyeCanBeSeen()
+		{
+			Bitmap eye = (Bitmap) ((PictureBox) typeof(ExpressionControl).GetField("pictureEye", Private).GetValue(new ExpressionControl())).Image;
+			Assert.Contains(Enumerable.Range(0, eye.Width * eye.Height), i => eye.GetPixel(i % eye.Width, i / eye.Width).A > 0);
+		}
+
+		[Fact]
 		public void TreeFollowsAddedRenamedAndRemovedNodes()
 		{
 			MergeTreeView tree = new MergeTreeView { Root = project };

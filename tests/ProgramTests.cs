@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -162,12 +163,93 @@ namespace GarbeNo.Tests
 		}
 
 		[Fact]
-		public void ExpressEditionShowsTheExpressPicker()
+		public void ExpressEditionShowsTheExpressPickerAndReadsAFolderOfTextFiles()
 		{
 			Open(Edition.VisualMerge);
 			form.TreeView.SelectedMergeNode = Node("Customer");
 			Assert.True(Find<SelectExpressDataTypeControl>().Visible);
 			Assert.False(Find<SelectFullDataTypeControl>().Visible);
+			string csv = Directory.CreateDirectory(Path.Combine(dir, "csv")).FullName;
+			File.WriteAllText(Path.Combine(csv, "people.csv"), "Name,Member,Country,Size\nAda,yes,NO,S\nBea,no,SE,M\n");
+			Find<ComboBox>("cbTypes").SelectedIndex = 2;
+			Find<System.Windows.Forms.TextBox>("path").Text = csv;
+			Find<RadioButton>("selectTable").Checked = true;
+			Find<Button>("refreshTables").PerformClick();
+			ComboBox tables = Find<ComboBox>("tablesList");
+			tables.SelectedItem = "people#csv";
+			typeof(ComboBox).GetMethod("OnSelectionChangeCommitted", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(tables, new object[] { EventArgs.Empty });
+			Merge();
+			string[] names = { "Ada", "Bea" };
+			Assert.Equal(names, Pages().Select(p => names.FirstOrDefault(p.Contains)));
+		}
+
+		[Fact]
+		public void PageDroppedOnAnotherNodeMovesThere()
+		{
+			Open();
+			MergeTreeView tree = form.TreeView;
+			Assert.True(tree.AllowDrop);
+			TreeNode customers = tree.Nodes[0].Nodes[0];
+			DataObject data = new DataObject(customers.Nodes[0].Nodes[0]);
+			customers.EnsureVisible();
+			Cursor.Position = tree.PointToScreen(new Point(customers.Bounds.Left + 4, customers.Bounds.Top + customers.Bounds.Height / 2));
+			foreach (string handler in new[] { "OnDragOver", "OnDragDrop" })
+				typeof(Control).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(tree, new object[] { new DragEventArgs(data, 0, 0, 0, DragDropEffects.Move, DragDropEffects.Move) });
+			Assert.Same(Node("Customers"), Node("Form").Parent);
+			Merge();
+			Assert.Single(Pages());
+		}
+
+		[Fact]
+		public void PageSettingsHandTheChosenPageIndexToThePage()
+		{
+			Open();
+			// The form on the second page, behind a cover page that says "Cover".
+			iTextSharp.text.pdf.PdfReader reader = new iTextSharp.text.pdf.PdfReader(Path.Combine(dir, "SampleForm.pdf"));
+			using (FileStream output = File.Create(Path.Combine(dir, "Form2.pdf")))
+			{
+				iTextSharp.text.pdf.PdfStamper stamper = new iTextSharp.text.pdf.PdfStamper(reader, output);
+				stamper.InsertPage(1, reader.GetPageSize(1));
+				iTextSharp.text.pdf.ColumnText.ShowTextAligned(stamper.GetOverContent(1), 0, new iTextSharp.text.Phrase("Cover"), 100, 700, 0);
+				stamper.Close();
+			}
+			((Page) Node("Form")).Path.Text = "$[PROJECTFOLDER]/Form2.pdf";
+			form.TreeView.SelectedMergeNode = Node("Form");
+			System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 200 };
+			timer.Tick += delegate
+			{
+				timer.Stop();
+				Form dialog = Application.OpenForms.Cast<Form>().Last();
+				All(dialog).OfType<ComboBox>().First(c => c.Name == "pageIndex").SelectedIndex = 1;
+				dialog.Close();
+			};
+			timer.Start();
+			Menu("Page &Settings...", Menu("&Node")).PerformClick();
+			Merge();
+			string[] pages = Pages();
+			Assert.Equal(3, pages.Length);
+			Assert.DoesNotContain(pages, p => p.Contains("Cover"));
+		}
+
+		[Fact]
+		public void CheckComboAndListBoxFieldsShowTheirDataAndAdvancedTabs()
+		{
+			Open();
+			foreach (string name in new[] { "Member", "Country", "Colour" })
+			{
+				form.TreeView.SelectedMergeNode = Node(name);
+				System.Windows.Forms.TabControl tabs = Find<System.Windows.Forms.TabControl>("tabControl");
+				Assert.IsType<SimpleWorkingArea>(tabs.TabPages[0].Controls[0]);
+				Assert.Same(Node(name), ((WorkingArea) tabs.TabPages[1].Controls[0]).MergeNode);
+			}
+			// The check box's Advanced tab edits its check expression: here, checked for non-members.
+			form.TreeView.SelectedMergeNode = Node("Member");
+			Find<ExpressionControl>().Text = "$[Customer:Member] = \"no\"";
+			form.TreeView.SelectedMergeNode = Node("Country");
+			Find<System.Windows.Forms.TabControl>("tabControl").SelectedIndex = 1;
+			Assert.True(Find<HeaderPanel>("optionPanel").Visible);
+			Merge();
+			Assert.Equal(new[] { false, true, false }, Pages().Select(p => p.Contains("\u2714")));
 		}
 	}
 }

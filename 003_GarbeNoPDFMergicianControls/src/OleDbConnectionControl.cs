@@ -9,6 +9,7 @@ namespace GarbeNo.PDFMergician.Controls
 	{
 		private System.Windows.Forms.Label label1;
 		private ExpressionControl connectionString;
+		private FileSelectionControl file;
 
 		/// <summary>
 		/// Required designer variable.
@@ -22,7 +23,8 @@ namespace GarbeNo.PDFMergician.Controls
 		}
 
 		/// <summary>
-		/// On null the editor keeps its old expression.
+		/// On null the editor keeps its old expression. An Access or text source builds its
+		/// connection string from its database file or folder, so that is edited instead.
 		/// </summary>
 		internal OleDbDataSource DbDataSource
 		{
@@ -31,6 +33,10 @@ namespace GarbeNo.PDFMergician.Controls
 				if(value != null)
 				{
 					connectionString.Expression = value.ConnectionString;
+					file.Expression = value is MDBDataSource ? ((MDBDataSource)value).File : value is CSVDataSource ? ((CSVDataSource)value).Folder : null;
+					file.Visible = file.Expression != null;
+					connectionString.Visible = file.Expression == null;
+					label1.Text = value is MDBDataSource ? "Database file" : value is CSVDataSource ? "Folder of text files" : "Connection string";
 				}
 			}
 		}
@@ -59,6 +65,7 @@ namespace GarbeNo.PDFMergician.Controls
 		{
 			this.label1 = new System.Windows.Forms.Label();
 			this.connectionString = new GarbeNo.PDFMergician.Controls.ExpressionControl();
+			this.file = new GarbeNo.PDFMergician.Controls.FileSelectionControl();
 			this.SuspendLayout();
 			// 
 			// label1
@@ -81,8 +88,21 @@ namespace GarbeNo.PDFMergician.Controls
 			this.connectionString.Size = new System.Drawing.Size(438, 22);
 			this.connectionString.TabIndex = 1;
 			// 
+			// file
+			// 
+			this.file.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
+				| System.Windows.Forms.AnchorStyles.Right)));
+			this.file.Expression = null;
+			this.file.Filter = "Access databases (*.mdb)|*.mdb|All files (*.*)|*.*";
+			this.file.Location = new System.Drawing.Point(8, 24);
+			this.file.Name = "file";
+			this.file.Size = new System.Drawing.Size(438, 22);
+			this.file.TabIndex = 2;
+			this.file.Visible = false;
+			// 
 			// OleDbConnectionControl
 			// 
+			this.Controls.Add(this.file);
 			this.Controls.Add(this.connectionString);
 			this.Controls.Add(this.label1);
 			this.DockPadding.All = 5;

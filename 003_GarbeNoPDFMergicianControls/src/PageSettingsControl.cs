@@ -114,6 +114,7 @@ namespace GarbeNo.PDFMergician.Controls
 			this.pageIndex.Name = "pageIndex";
 			this.pageIndex.Size = new System.Drawing.Size(88, 21);
 			this.pageIndex.TabIndex = 1;
+			this.pageIndex.SelectedIndexChanged += new System.EventHandler(this.pageIndex_SelectedIndexChanged);
 			// 
 			// sync
 			// 
@@ -150,6 +151,15 @@ namespace GarbeNo.PDFMergician.Controls
 			this.Size = new System.Drawing.Size(320, 144);
 			this.ResumeLayout(false);
 
+		}
+
+		private void pageIndex_SelectedIndexChanged(object sender, System.EventArgs e)
+		{
+			// Clearing the list in setPage leaves no selection; the page keeps its index then.
+			if (pageIndex.SelectedIndex >= 0 && pageIndex.SelectedIndex != page.PageIndex)
+			{
+				page.PageIndex = pageIndex.SelectedIndex;
+			}
 		}
 
 		private void sync_Click(object sender, System.EventArgs e)

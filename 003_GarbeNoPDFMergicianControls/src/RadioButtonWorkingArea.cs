@@ -10,12 +10,14 @@ using GarbeNo.PDFMergician.Core;
 namespace GarbeNo.PDFMergician.Controls
 {
 	/// <summary>
-	/// Editing panel for radio-button groups: binding method, option expression and flattening.
+	/// Editing panel for radio-button groups and combo boxes: binding method, option expression
+	/// and flattening.
 	/// </summary>
 	[NodeTypeDescriptor(typeof(GarbeNo.PDFMergician.Core.RadioButton))]
+	[NodeTypeDescriptor(typeof(GarbeNo.PDFMergician.Core.ComboBox))]
 	public class RadioButtonWorkingArea : WorkingArea
 	{
-		private GarbeNo.PDFMergician.Core.RadioButton	radioButtonNode;
+		private OptionsField	radioButtonNode;
 		private System.Windows.Forms.Panel mainPanel;
 		private HeaderPanel bindingMethodPanel;
 		private GarbeNo.PDFMergician.Controls.OptionBindingMethodControl optionBindingMethodControl;
@@ -40,8 +42,8 @@ namespace GarbeNo.PDFMergician.Controls
 			get { return radioButtonNode; }
 			set
 			{
-				// A node that is not a RadioButton becomes null here and the next line throws.
-				radioButtonNode = value as GarbeNo.PDFMergician.Core.RadioButton;
+				// A node that is not an OptionsField becomes null here and the next line throws.
+				radioButtonNode = value as OptionsField;
 
 				// Syncs the method control before the option panel so its stored method matches
 				// the node and it fires no change back.

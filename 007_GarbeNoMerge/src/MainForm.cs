@@ -87,6 +87,7 @@ namespace GarbeNo.Merge
 			// 
 			// treeView
 			// 
+			this.treeView.AllowDrop = true;
 			this.treeView.Dock = System.Windows.Forms.DockStyle.Left;
 			this.treeView.Name = "treeView";
 			this.treeView.Width = 240;
