@@ -87,6 +87,12 @@ namespace GarbeNo.Tests
 			ListView confirm = null;
 			for (int i = 0; i < 5 && confirm == null; i++)
 			{
+				// A pairing skipped and taken back again stays in.
+				foreach (CheckBox skip in wizard.Controls.Find("skipType", true))
+				{
+					skip.Checked = true;
+					skip.Checked = false;
+				}
 				wizard.NextButton.PerformClick();
 				confirm = (ListView) wizard.Controls.Find("bindingsListView", true).FirstOrDefault();
 			}
@@ -115,6 +121,33 @@ namespace GarbeNo.Tests
 		}
 
 		[Fact]
+		public void ShowingATextBoxKeepsItsBorderAndMultilineExpression()
+		{
+			TextBox box = new TextBox { Name = "Box" };
+			page.Children.Add(box);
+			box.AddWidget().BorderWidth = 3;
+			box.MultiLine.Text = "1 = 1";
+			Show(new TextBoxWorkingArea { MergeNode = box });
+			Assert.Equal(3, box.Widgets[0].BorderWidth);
+			Assert.Equal("1 = 1", box.MultiLine.Text);
+		}
+
+		[Fact]
+		public void PanelsWithNothingToWriteToIgnoreTheChoice()
+		{
+			XlsConnectionControl xls = new XlsConnectionControl();
+			((CheckBox) xls.Controls.Find("header", true)[0]).Checked = true;
+			File.WriteAllText(Path.Combine(dir, "people.csv"), "Name\nAnna\n");
+			Data data = new Data { Name = "D" };
+			doc.Children.Add(data);
+			data.DataSource = new CSVDataSource { Folder = new ComplexTextExpression { Text = dir }, QueryMethod = QueryMethod.Table, Table = "people#csv" };
+			data.Children.Add(page);
+			// A list box has no expression to bind.
+			GarbeNo.PDFMergician.Controls.Simple.DataFieldControl fields = new GarbeNo.PDFMergician.Controls.Simple.DataFieldControl { Field = (Field) page.Children["Colour"] };
+			((System.Windows.Forms.ComboBox) fields.Controls.Find("cbFields", true)[0]).SelectedIndex = 0;
+		}
+
+		[Fact]
 		public void ExpressionPreviewEyeCanBeSeen()
 		{
 			Bitmap eye = (Bitmap) ((PictureBox) typeof(ExpressionControl).GetField("pictureEye", Private).GetValue(new ExpressionControl())).Image;
@@ -134,6 +167,12 @@ namespace GarbeNo.Tests
 			Assert.Equal(page.Children.Count, docNode.Nodes[0].Nodes[0].Nodes.Count);
 			data.Name = "E";
 			Assert.Equal("E", docNode.Nodes[0].Text);
+			// Moving the drop point from one child to the next redraws the marker.
+			MethodInfo update = typeof(DragDropTreeView).GetMethod("updateNodeMap", Private);
+			object above = Enum.Parse(typeof(DragDropTreeView).GetNestedType("DropPosition", BindingFlags.NonPublic), "Above");
+			TreeNode pageNode = docNode.Nodes[0].Nodes[0];
+			Assert.True((bool) update.Invoke(tree, new[] { pageNode.Nodes[0], above }));
+			Assert.True((bool) update.Invoke(tree, new[] { pageNode.Nodes[1], above }));
 			doc.Children.Remove(data);
 			Assert.Empty(docNode.Nodes);
 		}

@@ -114,8 +114,8 @@ namespace GarbeNo.PDFMergician.Controls
 				if (field != null && field.HasWidgets) 
 				{
 					Widget widget = field.Widgets[0];
-					// Checking the box here fires cbBorder_CheckedChanged, which writes the width
-					// back as 1. A width of 3 becomes 1 whenever the box was unchecked before.
+					// Checking the box here fires cbBorder_CheckedChanged, which keeps a width the
+					// box already shows.
 					cbBorder.Checked = widget.BorderWidth > 0;
 					borderColor.Color = widget.BorderColor;
 				}
@@ -129,7 +129,10 @@ namespace GarbeNo.PDFMergician.Controls
 		private void cbBorder_CheckedChanged(object sender, System.EventArgs e)
 		{
 			Widget widget = field.Widgets[0];
-			widget.BorderWidth = cbBorder.Checked ? 1 : 0;
+			if (cbBorder.Checked != widget.BorderWidth > 0)
+			{
+				widget.BorderWidth = cbBorder.Checked ? 1 : 0;
+			}
 		}
 
 		private void borderColor_ColorChanged(object sender, System.EventArgs e)

@@ -230,8 +230,10 @@ namespace GarbeNo.PDFMergician.Controls
 					// back after it closes.
 					binding.Field.Expression.Text = binding.SuggestedBinding;
 
-					PreviewExpressionDialog dlg = new PreviewExpressionDialog(binding.Field.Project, binding.Field.Expression, binding.Field);
-					dlg.ShowDialog();
+					using (PreviewExpressionDialog dlg = new PreviewExpressionDialog(binding.Field.Project, binding.Field.Expression, binding.Field))
+					{
+						dlg.ShowDialog();
+					}
 
 					// restore binding
 					binding.Field.Expression.Text = oldBinding;

@@ -179,11 +179,12 @@ namespace GarbeNo.PDFMergician.Controls
 
 		/// <summary>
 		///   Sets up the newParent and newIndex variables depending on the 
-		///   drop position. Returns false if not a valid position
+		///   drop position. Returns false if the position did not change
 		/// </summary>
 		private bool updateNodeMap(TreeNode over, DropPosition position)
 		{
 			MergeNode prevParent = newParent;
+			int prevIndex = newIndex;
 			switch (position)
 			{
 				case DropPosition.Above:
@@ -204,7 +205,7 @@ namespace GarbeNo.PDFMergician.Controls
 					newIndex = over.Index+1;
 					break;
 			}
-			return newParent != prevParent;
+			return newParent != prevParent || newIndex != prevIndex;
 		}
 
 		private void drawInsertionAbove(TreeNode over)
@@ -409,12 +410,17 @@ namespace GarbeNo.PDFMergician.Controls
 		{
 			if (rightTriangle != null)
 			{
-				Graphics g = this.CreateGraphics();
-				g.FillPolygon(Brushes.Black, rightTriangle);
-				if (leftTriangle != null)
+				using (Graphics g = this.CreateGraphics())
 				{
-					g.FillPolygon(Brushes.Black, leftTriangle);
-					g.DrawLine(new Pen(Color.Black, 2), leftTriangle[2], rightTriangle[2]);
+					g.FillPolygon(Brushes.Black, rightTriangle);
+					if (leftTriangle != null)
+					{
+						g.FillPolygon(Brushes.Black, leftTriangle);
+						using (Pen pen = new Pen(Color.Black, 2))
+						{
+							g.DrawLine(pen, leftTriangle[2], rightTriangle[2]);
+						}
+					}
 				}
 			}
 		}

@@ -56,6 +56,7 @@ namespace GarbeNo.PDFMergician.Controls
 						if(e.InnerException != null) {
 							e = e.InnerException;
 						}
+						System.Diagnostics.Trace.WriteLine(e.ToString());
 					}
 				}
 				// Set even when some descriptors failed, so failed controls are never retried.

@@ -127,8 +127,8 @@ namespace GarbeNo.PDFMergician.Controls
                 printExporter = (printSettingsControl.Exporter = outputDocument.Exporter) as PrintExporter;
             }
             // Visible panels docked to the top stack, so infoPanel.Bottom is the content height;
-            // with only disk shown: 64 + 192 + 232 = 488.
-            this.Height = mainPanel.Height = infoPanel.Bottom;
+            // with only disk shown: 64 + 192 + 232 = 488, and 10 more for the dock padding.
+            this.Height = (mainPanel.Height = infoPanel.Bottom) + DockPadding.Top + DockPadding.Bottom;
         }
 
 		public override GarbeNo.PDFMergician.Core.MergeNode MergeNode

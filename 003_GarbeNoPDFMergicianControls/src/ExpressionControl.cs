@@ -35,11 +35,11 @@ namespace GarbeNo.PDFMergician.Controls
 			set
 			{
 				expression = value;
-				// A null value is stored here but not passed on, so the editor keeps showing the
-				// previous expression.
-				if (expression != null) 
+				// A null value empties the editor, so it no longer shows the previous expression.
+				editor.Expression = expression;
+				if (expression == null)
 				{
-					editor.Expression = expression;
+					editor.Text = string.Empty;
 				}
 			}
 		}
@@ -146,14 +146,16 @@ namespace GarbeNo.PDFMergician.Controls
 			// a MergeNode with a project; otherwise the click does nothing.
 			if (FireBeforePreview())
 			{
-				MergeNode node = Expression.ExpressionResolver as MergeNode;
+				MergeNode node = Expression == null ? null : Expression.ExpressionResolver as MergeNode;
 				if (node != null) 
 				{
 					Project project = node.Project;
 					if (project != null) 
 					{
-						PreviewExpressionDialog dialog = new PreviewExpressionDialog(project, Expression, node);
-						dialog.ShowDialog();
+						using (PreviewExpressionDialog dialog = new PreviewExpressionDialog(project, Expression, node))
+						{
+							dialog.ShowDialog();
+						}
 					}
 				}
 			}

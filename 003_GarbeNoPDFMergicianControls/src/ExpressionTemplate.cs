@@ -143,12 +143,7 @@ namespace GarbeNo.PDFMergician.Controls
 		private void skipType_CheckedChanged(object sender, System.EventArgs e)
 		{
             expressionEditor.Enabled = !skipType.Checked;
-			if (skipType.Checked)
-			{
-				// Checking the box only clears Include; unchecking does not set it back, so the
-				// caller must restore it if needed.
-				BindType.Include = false;
-			}
+			BindType.Include = !skipType.Checked;
 		}
 
 		private AutoBindType BindType

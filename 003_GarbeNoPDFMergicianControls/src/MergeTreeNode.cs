@@ -120,7 +120,7 @@ namespace GarbeNo.PDFMergician.Controls
         /// <summary>
         /// Detaches depth-first so no node of a removed subtree keeps receiving model events.
         /// </summary>
-        private void onRemove()
+        internal void onRemove()
         {
             MergeNode mergeNode = Tag as MergeNode;
 
@@ -132,6 +132,7 @@ namespace GarbeNo.PDFMergician.Controls
             mergeNode.Children.AfterChildAdded -= new ChildEventHandler(onChildAdded);
             mergeNode.Children.AfterChildRemoved -= new ChildEventHandler(onChildRemoved);
             mergeNode.Message -= new Core.MessageEventHandler(onMessage);
+            mergeNode.NameChanged -= new NameChangedEventHandler(onRename);
         }
 
         private void onChildRemoved(object sender, ChildEventArgs args)

@@ -48,6 +48,11 @@ namespace GarbeNo.PDFMergician.Controls
                 if(root != value)
                 {
                     root = value;
+                    // Detaches the old tree from the old project's events.
+                    foreach(MergeTreeNode treeNode in Nodes)
+                    {
+                        treeNode.onRemove();
+                    }
                     Nodes.Clear();
                     if(root != null)
                     {

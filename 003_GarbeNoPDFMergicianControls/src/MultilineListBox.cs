@@ -73,9 +73,11 @@ namespace GarbeNo.PDFMergician.Controls
                                        Color.White : Color.LightGray;
                         foreground = ForeColor;
                     }
-                    e.Graphics.FillRectangle(new SolidBrush(background),
-                                                 e.Bounds);
-                    e.Graphics.DrawString(text, Font, new SolidBrush(foreground), e.Bounds);
+                    using(SolidBrush backBrush = new SolidBrush(background), foreBrush = new SolidBrush(foreground))
+                    {
+                        e.Graphics.FillRectangle(backBrush, e.Bounds);
+                        e.Graphics.DrawString(text, Font, foreBrush, e.Bounds);
+                    }
                     if((e.State & DrawItemState.Focus) == DrawItemState.Focus)
                     {
                         e.DrawFocusRectangle();

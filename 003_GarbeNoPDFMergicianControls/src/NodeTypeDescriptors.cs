@@ -89,6 +89,7 @@ namespace GarbeNo.PDFMergician.Controls
                         {
                             ex = ex.InnerException;
                         }
+                        System.Diagnostics.Trace.WriteLine(ex.ToString());
                     }
                 }
                 loaded = true;

@@ -341,9 +341,8 @@ namespace GarbeNo.PDFMergician.Controls
 			this.tables = null;
 			updateTablesList();
 
-			// FindString matches a prefix regardless of case, so the first table whose name starts
-			// with the stored name is selected.
-			int selectedIndex = tablesList.FindString(dbDataSource.Table);
+			// FindStringExact matches the whole name regardless of case.
+			int selectedIndex = tablesList.FindStringExact(dbDataSource.Table);
 			if (-1 != selectedIndex)
 			{
 				tablesList.SelectedIndex = selectedIndex;

@@ -41,6 +41,7 @@ namespace GarbeNo.PDFMergician.Controls {
 		private PageViewer pageViewer;
 		private BasicPageWorkingArea basicPageWorkingArea;
 		private Core.MergeNode currentNode;
+		private IStyledFrame styledFrame;
 
 		public event EventHandler UserConfigurationChanged;
 
@@ -331,8 +332,12 @@ namespace GarbeNo.PDFMergician.Controls {
 
 		protected override void OnParentChanged(EventArgs e) {
 			base.OnParentChanged (e);
-			// Apply the frame's current style now and follow any later style changes.
-			IStyledFrame styledFrame = ParentForm as IStyledFrame;
+			// Apply the frame's current style now and follow any later style changes, of this
+			// frame only.
+			if (styledFrame != null) {
+				styledFrame.StyleChanged -= new EventHandler(frame_StyleChanged);
+			}
+			styledFrame = ParentForm as IStyledFrame;
 			if (styledFrame != null) {
 				styledFrame.StyleChanged += new EventHandler(frame_StyleChanged);
                 documentTabControl.Style = styledFrame.Style;
@@ -518,7 +523,7 @@ namespace GarbeNo.PDFMergician.Controls {
 		}
 
 		private void frame_StyleChanged(object sender, System.EventArgs e) {
-			IStyledFrame styledFrame = ParentForm as IStyledFrame;
+			IStyledFrame styledFrame = (IStyledFrame)sender;
             documentTabControl.Style = styledFrame.Style;
 		}
 

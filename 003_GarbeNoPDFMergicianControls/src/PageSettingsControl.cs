@@ -172,12 +172,13 @@ namespace GarbeNo.PDFMergician.Controls
 
                 if (scannedPage != null)
                 {
-                    RescanFieldsDialog dialog = new RescanFieldsDialog(page, scannedPage);
-
-                    if (DialogResult.OK == dialog.ShowDialog())
+                    using (RescanFieldsDialog dialog = new RescanFieldsDialog(page, scannedPage))
                     {
-                        // Only applied on OK; cancelling leaves page unchanged.
-                        page.Synchronize(dialog.AddThese, dialog.RemoveThese);
+                        if (DialogResult.OK == dialog.ShowDialog())
+                        {
+                            // Only applied on OK; cancelling leaves page unchanged.
+                            page.Synchronize(dialog.AddThese, dialog.RemoveThese);
+                        }
                     }
                 }
             }
@@ -189,8 +190,10 @@ namespace GarbeNo.PDFMergician.Controls
 
 		private void autoBind_Click(object sender, System.EventArgs e)
 		{
-			AutoBindWizard wizard = page.Project != null && page.Project.Creator == Edition.VisualMerge ? new ExpressAutoBindWizard(page) : new AutoBindWizard(page);
-			wizard.ShowDialog();
+			using (AutoBindWizard wizard = page.Project != null && page.Project.Creator == Edition.VisualMerge ? new ExpressAutoBindWizard(page) : new AutoBindWizard(page))
+			{
+				wizard.ShowDialog();
+			}
 		}
 	}
 }

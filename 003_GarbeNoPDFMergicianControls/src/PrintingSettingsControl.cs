@@ -62,7 +62,7 @@ namespace GarbeNo.PDFMergician.Controls
 			paperSizeValue.Expression = printingExporter.PaperSize;
 			
 			// Evaluate must yield a bool here, or the cast throws. Setting Checked raises
-			// CheckedChanged, which writes back only if the text differs.
+			// CheckedChanged, which writes back only if the value differs.
 			this.cbAutoRotate.Checked = (bool) printingExporter.AutoRotate.Evaluate();
 			this.cbScaleToFit.Checked = (bool) printingExporter.ScaleToFit.Evaluate();
 			this.cbCenterOnPage.Checked = (bool) printingExporter.CenterOnPage.Evaluate();			
@@ -260,7 +260,7 @@ namespace GarbeNo.PDFMergician.Controls
 				// bool.ToString gives "True" or "False". This is the same text refresh reads back
 				// through Evaluate.
 				string value = this.cbAutoRotate.Checked.ToString();
-				if (printingExporter.AutoRotate.Text != value)
+				if ((bool) printingExporter.AutoRotate.Evaluate() != this.cbAutoRotate.Checked)
 				{
 					printingExporter.AutoRotate.Text = value;
 				}
@@ -272,7 +272,7 @@ namespace GarbeNo.PDFMergician.Controls
 			if (printingExporter != null)
 			{
 				string value = this.cbScaleToFit.Checked.ToString();
-				if (printingExporter.ScaleToFit.Text != value)
+				if ((bool) printingExporter.ScaleToFit.Evaluate() != this.cbScaleToFit.Checked)
 				{
 					printingExporter.ScaleToFit.Text = value;
 				}
@@ -284,7 +284,7 @@ namespace GarbeNo.PDFMergician.Controls
 			if (printingExporter != null)
 			{
 				string value = this.cbCenterOnPage.Checked.ToString();
-				if (printingExporter.CenterOnPage.Text != value)
+				if ((bool) printingExporter.CenterOnPage.Evaluate() != this.cbCenterOnPage.Checked)
 				{
 					printingExporter.CenterOnPage.Text = value;
 				}

@@ -59,9 +59,8 @@ namespace GarbeNo.PDFMergician.Controls
 				// widgets.
 				fieldSettingsPanel.Visible = textBoxNode.HasWidgets;
 				fieldSettings.Field = textBoxNode;
-				// Setting Checked raises CheckedChanged, which writes "true" or "false" back into
-				// MultiLine.Text, so loading a node can rewrite its expression as a literal. The
-				// cast assumes MultiLine evaluates to a boolean.
+				// Setting Checked raises CheckedChanged, which writes back only a value that differs
+				// from the expression's. The cast assumes MultiLine evaluates to a boolean.
 				cbMultiLine.Checked = (bool)textBoxNode.MultiLine.Evaluate();
 			}
 		}
@@ -241,7 +240,10 @@ namespace GarbeNo.PDFMergician.Controls
 			string multiLineText = cbMultiLine.Checked ? "true" : "false";
 			// MultiLine is an expression, so it is stored as text that later evaluates to a
 			// boolean.
-			textBoxNode.MultiLine.Text = multiLineText;
+			if (cbMultiLine.Checked != (bool)textBoxNode.MultiLine.Evaluate())
+			{
+				textBoxNode.MultiLine.Text = multiLineText;
+			}
 		}
 	}
 }

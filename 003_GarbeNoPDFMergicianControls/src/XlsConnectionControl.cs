@@ -137,8 +137,8 @@ namespace GarbeNo.PDFMergician.Controls
 		private void header_CheckedChanged(object sender, EventArgs e)
 		{
 			// Setting header.Checked in the DbDataSource setter raises this event. The comparison
-			// stops the same value from being written back.
-			if (xlsDataSource.Header != header.Checked)
+			// stops the same value from being written back; with no Excel source there is none.
+			if (xlsDataSource != null && xlsDataSource.Header != header.Checked)
 			{
 				xlsDataSource.Header = header.Checked;
 			}

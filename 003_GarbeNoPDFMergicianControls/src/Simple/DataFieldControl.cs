@@ -148,7 +148,7 @@ namespace GarbeNo.PDFMergician.Controls.Simple
 			if(fieldNode != null)
 			{
 				FieldData data = cbFields.SelectedItem as FieldData;
-				if(data != null)
+				if(data != null && fieldNode.Expression != null)
 				{
 					fieldNode.Expression.Text = data.Expression;
 				}
