@@ -79,7 +79,12 @@ namespace GarbeNo.Tests
 			page.Children.Add(go);
 			GarbeNo.PDFMergician.Core.Widget w = go.AddWidget();
 			w.X = 300; w.Y = 700; w.Width = 80; w.Height = 20;
-			go.Text.Text = "Go $[Customer:Country]";
+			// A new caption marks the project dirty, as a new image does.
+			bool? dirty = null;
+			p.Dirty += (s, e) => dirty = e.Dirty;
+			p.IsDirty = false;
+			go.Text = new GarbeNo.PDFMergician.Expressions.ComplexTextExpression { Text = "Go $[Customer:Country]" };
+			Assert.True(dirty);
 			go.Flatten = false;
 			Assert.Equal("", Merge(p));
 			AcroFields af = Output().AcroFields;
@@ -146,6 +151,16 @@ namespace GarbeNo.Tests
 			new Project { Name = "P" }.SaveAs(file);
 			Assert.Contains("<Signature>N/a</Signature>", File.ReadAllText(file));
 			Assert.True(Project.Load(file).IsEvaluation);
+		}
+
+		[Fact]
+		public void ParameterDataTypesAreTheTypesOfTheirValues()
+		{
+			Project p = new Project { Name = "P" };
+			p.Parameters.Add(new Parameter { Name = "N", Type = ParameterType.number, Value = "2" });
+			p.Parameters.Add(new Parameter { Name = "F", Type = ParameterType.fractional, Value = "2.5" });
+			Assert.Equal(typeof(long), p.GetDataType("N"));
+			Assert.Equal(typeof(double), p.GetDataType("F"));
 		}
 
 		[Fact]

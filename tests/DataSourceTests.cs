@@ -98,6 +98,7 @@ namespace GarbeNo.Tests
 			Data data = Build(new XmlDataSource { Path = T(xml), XPath = new XPathExpression { Text = "/orders/order" } }, "$[D:name] #$[D:@id]");
 			Pages("Ann #1", "Ben #2");
 			Assert.Equal(new[] { "name", "line", "#" }, data.GetQueries(""));
+			Assert.Equal(new[] { "line" }, data.GetQueries("li"));
 
 			Data lines = new Data { Name = "L", DataSource = new XmlDataSource { ContextNode = ContextNodeType.ParentNode, ParentNodeName = "D", XPath = new XPathExpression { Text = "line" } } };
 			Build(new XmlDataSource { Path = T(new Uri(xml).AbsoluteUri), XPath = new XPathExpression { Text = "/orders/order" } }, "$[D:name] $[L:.]", lines);
@@ -123,6 +124,11 @@ namespace GarbeNo.Tests
 			Assert.True(Logged(Severity.Diagnostics, "1 rows affected"));
 			Assert.DoesNotContain(log, m => m.Severity == Severity.Error);
 			Pages("Anna 0", "Dan 1", "Dan 2");
+
+			// Another file's tables are listed, also after its fields were read.
+			mdb.File = T(Db("CREATE TABLE pets (Id INTEGER)"));
+			Assert.Equal(new[] { "Id", "Name" }, mdb.FieldNames);
+			Assert.Contains("pets", mdb.GetTables());
 		}
 
 		[Fact]

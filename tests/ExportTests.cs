@@ -185,7 +185,8 @@ namespace GarbeNo.Tests
 		[Fact]
 		public void ExportWebResponseAndViewer()
 		{
-			Build(new WebExporter { File = T("form") });
+			WebExporter web = new WebExporter { File = T("form") };
+			Build(web);
 			Worker worker = new Worker();
 			HttpContext.Current = new HttpContext(worker);
 			try
@@ -198,7 +199,7 @@ namespace GarbeNo.Tests
 				HttpContext.Current = null;
 			}
 			Assert.Contains("Content-Type: application/pdf", worker.Headers.ToString());
-			Assert.Contains("Content-Disposition: inline; filename=form.pdf", worker.Headers.ToString());
+			Assert.Contains("Content-Disposition: inline; filename=\"form.pdf\"", worker.Headers.ToString());
 			Assert.Equal(1, new PdfReader(worker.Body.ToArray()).NumberOfPages);
 
 			// Outside ASP.NET xdg-open hands the file to the viewer that BROWSER names; this one keeps a copy.
@@ -207,12 +208,17 @@ namespace GarbeNo.Tests
 			try
 			{
 				project.Merge();
+				Assert.Equal(1, new PdfReader(viewed).NumberOfPages);
+				// Told not to, it opens no viewer.
+				File.Delete(viewed);
+				web.OpenReaderOutsideWebServer = false;
+				project.Merge();
 			}
 			finally
 			{
 				Environment.SetEnvironmentVariable("BROWSER", null);
 			}
-			Assert.Equal(1, new PdfReader(viewed).NumberOfPages);
+			Assert.False(File.Exists(viewed));
 		}
 
 		[Fact]

@@ -560,18 +560,21 @@ namespace GarbeNo.PDFMergician.Core {
                 startInfo.UseShellExecute = true;
                 
                 Log(Severity.Diagnostics, string.Concat("Command '", fileName, "' with arguments '", arguments, "' is starting..."));
-				Process process = Process.Start(startInfo);
-				Log(Severity.Diagnostics, string.Concat("Command '", fileName, "' with arguments '", arguments, "' is started"));
-				
-                if (this.waitForExit) {
-                    process.WaitForExit();
-					Log(Severity.Diagnostics, string.Concat(new object[] { "Command '", fileName, "' with arguments '", arguments, "' has exited with code ", process.ExitCode }));
-                    // The exit code is only checked when waiting, because it is unknown before the
-                    // process exits.
-                    if (this.checkExitCode && process.ExitCode != this.successExitCode)
-                        throw new MergeException(string.Concat(new object[] { "Command '", fileName, "' with arguments '", arguments, "' has an invalid exit code ", process.ExitCode }));
-                }
-            }
+				using (Process process = Process.Start(startInfo)) {
+					Log(Severity.Diagnostics, string.Concat("Command '", fileName, "' with arguments '", arguments, "' is started"));
+
+					// A document handed to a program that is already running gives no process to
+					// wait for.
+					if (this.waitForExit && process != null) {
+						process.WaitForExit();
+						Log(Severity.Diagnostics, string.Concat(new object[] { "Command '", fileName, "' with arguments '", arguments, "' has exited with code ", process.ExitCode }));
+						// The exit code is only checked when waiting, because it is unknown before the
+						// process exits.
+						if (this.checkExitCode && process.ExitCode != this.successExitCode)
+							throw new MergeException(string.Concat(new object[] { "Command '", fileName, "' with arguments '", arguments, "' has an invalid exit code ", process.ExitCode }));
+					}
+				}
+			}
             catch (Exception exception) {
                 this.Log(exception);
             }
@@ -630,7 +633,7 @@ namespace GarbeNo.PDFMergician.Core {
 		}
 
 		public override void Preview(MergeNode mergeNode) {
-			if (this.dataSource == null) {
+			if (this.dataSource == null && this.Equals(mergeNode)) {
                 this.Log(Severity.Error, "No data source has been defined.");
                 return;
             }
@@ -720,6 +723,8 @@ namespace GarbeNo.PDFMergician.Core {
 
 		private string[] tables = null;
 
+		private string tablesConnectionString;
+
 		private QueryMethod queryMethod;
 
 		private ComplexTextExpression connectionString;
@@ -756,7 +761,7 @@ namespace GarbeNo.PDFMergician.Core {
 			if (connectionString.Length == 0)
                 return null;
 
-            if (this.tables == null || connectionString != this.lastConnectionString) {
+            if (this.tables == null || connectionString != this.tablesConnectionString) {
                 this.tables = null;
 				using (OleDbConnection conn = new OleDbConnection(connectionString)) {
 					conn.Open();
@@ -765,7 +770,7 @@ namespace GarbeNo.PDFMergician.Core {
 					foreach (DataRow row in schema.Rows)
                         tableList.Add(row["TABLE_NAME"].ToString().TrimEnd(new char[]{'\0'}));
 
-                    this.lastConnectionString = connectionString;
+                    this.tablesConnectionString = connectionString;
                     this.tables = tableList.ToArray(typeof(string)) as string[];
                 }
 			}
@@ -810,6 +815,7 @@ namespace GarbeNo.PDFMergician.Core {
 		/// query method, not commandType, decides between table and SQL.
 		/// </summary>
 		private OleDbDataReader reset(string connectionString, string commandText, string table, CommandType commandType) {
+			this.End();
 			this.connection = new OleDbConnection(connectionString);
 			this.connection.Open();
 			OleDbCommand command = new OleDbCommand();

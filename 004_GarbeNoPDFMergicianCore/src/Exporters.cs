@@ -195,22 +195,30 @@ namespace GarbeNo.PDFMergician.Core
 			bool scaleToFit = evaluate( ScaleToFit, false, "ScaleToFit", false);
 			bool centerOnPage = evaluate( CenterOnPage, false, "CenterOnPage", false);
 
-			MemoryStream stream = new MemoryStream();
-			document.Write(new BinaryWriter(stream));
-			stream.Position = 0;
-			ReaderDocument document3 = new ReaderDocument();
-			document3.Open(stream);
+			using (MemoryStream stream = new MemoryStream())
+			{
+				document.Write(new BinaryWriter(stream));
+				stream.Position = 0;
+				ReaderDocument document3 = new ReaderDocument();
+				try
+				{
+					document3.Open(stream);
 
-			ReaderPrintSettings printSettings = new ReaderPrintSettings();
-			printSettings.PrinterSettings = new PrinterSettings();
-			printSettings.Copies = copies;
+					ReaderPrintSettings printSettings = new ReaderPrintSettings();
+					printSettings.PrinterSettings = new PrinterSettings();
+					printSettings.Copies = copies;
 
-			InitializePrintSettings( resolver, printerName, printSettings);
-			InitializePaperSize( paperSize, printSettings);
-			InitializeAutoRotate( autoRotate, scaleToFit, centerOnPage, printSettings, document);
+					InitializePrintSettings( resolver, printerName, printSettings);
+					InitializePaperSize( paperSize, printSettings);
+					InitializeAutoRotate( autoRotate, scaleToFit, centerOnPage, printSettings, document);
 
-			document3.Print( printSettings);
-			document3.Close();
+					document3.Print( printSettings);
+				}
+				finally
+				{
+					document3.Close();
+				}
+			}
 
 			success = true;
 

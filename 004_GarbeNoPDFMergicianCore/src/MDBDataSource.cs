@@ -75,7 +75,7 @@ namespace GarbeNo.PDFMergician.Core
 			get
 			{ 
 				// The text is rebuilt from File on every read, so any text assigned directly is
-				// overwritten. File must be set before reading once a connection string exists.
+				// overwritten. With no File the text stays as it is.
 				this.updateConnectionString();
 				return this.connectionString; 
 			}
@@ -88,7 +88,7 @@ namespace GarbeNo.PDFMergician.Core
 
         private void updateConnectionString()
         {
-			if (this.connectionString != null) 
+			if (this.connectionString != null && this.file != null) 
 			{ 
 				this.connectionString.Text = string.Format(TEMPLATE, this.file.Text);
 			}

@@ -82,8 +82,8 @@ namespace GarbeNo.PDFMergician.Core
 
 		private OdbcDataReader reset(string evaluatedConnectionString, string commandText, CommandType commandType)
 		{
-			// Replaces any previous connection without closing it. End is the only place that
-			// closes it.
+			// Closes any previous connection before it is replaced.
+			this.End();
 			this.connection = new OdbcConnection(evaluatedConnectionString);
 			this.connection.Open();
 			OdbcCommand command = new OdbcCommand();

@@ -42,7 +42,7 @@ namespace GarbeNo.PDFMergician.Core
 		/// <summary>
 		/// Dirty property.
 		/// </summary>
-		private bool Dirty
+		public bool Dirty
 		{
 			get
 			{
@@ -382,6 +382,8 @@ namespace GarbeNo.PDFMergician.Core
 						case ParameterType.time:
 							return typeof(DateTime);
 						case ParameterType.number:
+							return typeof(Int64);
+						case ParameterType.fractional:
 							return typeof(Double);
 					}
 				}

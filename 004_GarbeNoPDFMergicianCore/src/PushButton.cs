@@ -62,7 +62,6 @@ namespace GarbeNo.PDFMergician.Core
                     imageExpression.ExpressionResolver = this;
                 }
 				
-				// Only the image setter marks the node dirty; setting the text does not.
 				SetDirty();
 			}
 		}
@@ -82,7 +81,7 @@ namespace GarbeNo.PDFMergician.Core
                 {
                     text.ExpressionResolver = this;
                 }
-				
+				SetDirty();
 		    }
 		}
 		

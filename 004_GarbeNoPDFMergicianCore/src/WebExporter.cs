@@ -9,8 +9,9 @@ namespace GarbeNo.PDFMergician.Core
 	using TallComponents.PDF;
 
 	/// <summary>
-	/// Sends the PDF as an HTTP response when running under ASP.NET, otherwise writes a temporary
-	/// file and opens it with the shell's default handler.
+	/// Sends the PDF as an HTTP response when running under ASP.NET, otherwise, if
+	/// OpenReaderOutsideWebServer is set, writes a temporary file and opens it with the shell's
+	/// default handler.
 	/// </summary>
 	public class WebExporter : Exporter
 	{
@@ -32,8 +33,8 @@ namespace GarbeNo.PDFMergician.Core
 			{
 				HttpResponse response = HttpContext.Current.Response;
 				response.ContentType = "application/pdf";
-				// The file name is put into the header without quoting.
-				response.AddHeader("Content-Disposition", String.Format("{0}; filename={1}", openInBrowser ? "inline" : "attachment", fileName));
+				// The file name is quoted, so spaces, commas and semicolons stay part of it.
+				response.AddHeader("Content-Disposition", String.Format("{0}; filename=\"{1}\"", openInBrowser ? "inline" : "attachment", fileName));
 				response.Expires = 0;
 				// Written straight to the response stream; nothing here flushes or ends the
 				// response.
@@ -41,7 +42,7 @@ namespace GarbeNo.PDFMergician.Core
 
 				resolver.Log(Severity.Diagnostics, string.Format("Successfully sent document '{0}' to the browser", resolver.Name));
 			}
-			else
+			else if (openReaderOutsideWebServer)
 			{
 				// We are going to launch a new process, we need to write the file
 				// first.

@@ -256,8 +256,8 @@ namespace GarbeNo.PDFMergician.Core
 
 		internal override string[] getQueries(string query)
 		{
-			// Suggests child element names under the context path. With a prefix "ab" the XPath is
-			// "context/ab*", and an invalid XPath yields no suggestions.
+			// Suggests child element names under the context path. With a prefix "a/b" the XPath is
+			// "context/a/*[starts-with(name(), 'b')]", and an invalid XPath yields no suggestions.
 			XPathNavigator navigator = this.getNavigator();
 			XPathNodeIterator iterator;
 
@@ -275,7 +275,8 @@ namespace GarbeNo.PDFMergician.Core
 					}
 					else
 					{
-						iterator = navigator.Select(contextQuery + "/" + query + "*");
+						int slash = query.LastIndexOf('/');
+						iterator = navigator.Select(contextQuery + "/" + query.Substring(0, slash + 1) + "*[starts-with(name(), '" + query.Substring(slash + 1) + "')]");
 					}
 				}
 				catch (XPathException)
