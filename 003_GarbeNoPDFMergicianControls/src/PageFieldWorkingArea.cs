@@ -523,8 +523,7 @@ namespace GarbeNo.PDFMergician.Controls {
 		}
 
 		private void frame_StyleChanged(object sender, System.EventArgs e) {
-			IStyledFrame styledFrame = (IStyledFrame)sender;
-            documentTabControl.Style = styledFrame.Style;
+            documentTabControl.Style = ((IStyledFrame)sender).Style;
 		}
 
 		private void documentTabControl_SelectionChanged(Crownwood.DotNetMagic.Controls.TabControl sender, Crownwood.DotNetMagic.Controls.TabPage oldPage, Crownwood.DotNetMagic.Controls.TabPage newPage)
