@@ -266,7 +266,6 @@ namespace GarbeNo.PDFMergician.Controls
 		protected override void Finish()
 		{
 			// commit bindings
-			AutoBindData data = this.data;
 			foreach (AutoBinding autoBinding in data.AutoBindings)
 			{
 				// A binding is committed only if it is included, came from a name match (unmatched

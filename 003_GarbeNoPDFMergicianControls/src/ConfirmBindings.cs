@@ -159,7 +159,6 @@ namespace GarbeNo.PDFMergician.Controls
 				{
 					ListViewItem item = new ListViewItem(binding.Field.Name);
 					bindingsListView.Items.Add(item);
-					AutoBindType abt = binding.AutoBindType;
 
 					item.SubItems.Add(binding.SuggestedBinding);
 

@@ -67,9 +67,9 @@ namespace GarbeNo.PDFMergician.Controls
 					// First: try to find the corresponding field name
 					//
 
-					foreach(GarbeNo.PDFMergician.Core.Data data2 in dataList)
+					foreach(GarbeNo.PDFMergician.Core.Data dataNode in dataList)
 					{
-						IDbDataSource dbDataSource = data2.DataSource as IDbDataSource;
+						IDbDataSource dbDataSource = dataNode.DataSource as IDbDataSource;
 						String[] fieldNames = dbDataSource.FieldNames;
 						String[] fieldTypes = dbDataSource.FieldTypes;
 						int i;
@@ -83,7 +83,7 @@ namespace GarbeNo.PDFMergician.Controls
 								// Every column in this data source whose name matches is added.
 								// With case ignored, "Name" and "NAME" both bind. After the first
 								// data source with a match, outer ones are skipped.
-								data.AddFieldBinding(field, data2.Name, fieldName, fieldTypes[i]);
+								data.AddFieldBinding(field, dataNode.Name, fieldName, fieldTypes[i]);
 								matchFound = true;
 							}
 						}

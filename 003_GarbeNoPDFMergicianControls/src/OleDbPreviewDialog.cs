@@ -22,7 +22,7 @@ namespace GarbeNo.PDFMergician.Controls
 		{
 			this.commandType = commandType;
 
-			sourceList = PreviewCollection.Create((Expression) connectionStringExpression);
+			sourceList = PreviewCollection.Create(connectionStringExpression);
 			// In table mode the table name is the only query offered, so the command-text
 			// expression is never evaluated.
 			if (commandType == CommandType.TableDirect)
@@ -32,7 +32,7 @@ namespace GarbeNo.PDFMergician.Controls
 			}
 			else
 			{
-				queryList = PreviewCollection.Create((Expression) commandTextExpression);
+				queryList = PreviewCollection.Create(commandTextExpression);
 			}
 		
 			base.ShowDialog();

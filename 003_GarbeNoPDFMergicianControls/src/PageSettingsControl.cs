@@ -40,7 +40,7 @@ namespace GarbeNo.PDFMergician.Controls
 			{                
 				// Any failure here, such as an unreadable file or a path that does not evaluate,
 				// leaves the page list empty or partial rather than surfacing an error.
-				string filePath = ((Expression)page.Path).Evaluate() as string;
+				string filePath = page.Path.Evaluate() as string;
 				for (int i = 0, count = Page.GetPageCount(filePath); i < count; i++)
 				{
 					pageIndex.Items.Add(i + 1);
@@ -168,7 +168,7 @@ namespace GarbeNo.PDFMergician.Controls
             {
                 // Reads the current file fresh so the dialog can compare its fields with the ones
                 // already stored on page.
-                Page scannedPage = new Page(((Expression)page.Path).Evaluate() as string, page.PageIndex);
+                Page scannedPage = new Page(page.Path.Evaluate() as string, page.PageIndex);
 
                 if (scannedPage != null)
                 {

@@ -196,7 +196,7 @@ namespace GarbeNo.PDFMergician.Controls
 		/// </summary>
 		private void radioButtonBindingMethodControl_BindingMethodChanged(object sender, BindingMethodChangedEventArgs args)
 		{
-			((GarbeNo.PDFMergician.Core.OptionsField)radioButtonNode).BindingMethod = args.BindingMethod;
+			radioButtonNode.BindingMethod = args.BindingMethod;
 			selectPanel();
 		}
 
@@ -208,7 +208,7 @@ namespace GarbeNo.PDFMergician.Controls
 		{
 			// The expression panel is shown only for Option; every other method hides
 			// it.
-			this.optionPanel.Visible = ((OptionsField)radioButtonNode).BindingMethod == BindingMethod.Option;
+			this.optionPanel.Visible = radioButtonNode.BindingMethod == BindingMethod.Option;
 		}
 
 

@@ -35,7 +35,7 @@ namespace GarbeNo.PDFMergician.Controls
 
 		public string[] GetNodeNames()
 		{
-			string[] nodeNames = ((MergeNode)page).GetNodeNames();
+			string[] nodeNames = page.GetNodeNames();
 
 			ArrayList t = new ArrayList();
 			foreach (string nodeName in nodeNames)
@@ -55,7 +55,7 @@ namespace GarbeNo.PDFMergician.Controls
 			// placeholder field.
 			if (nodeName != DATANAME)
 			{
-				return ((MergeNode)page).GetQueries(nodeName, query);
+				return page.GetQueries(nodeName, query);
 			}
 
 			return new string[] { FIELDNAME };
