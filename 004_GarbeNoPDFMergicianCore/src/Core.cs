@@ -22,7 +22,6 @@ namespace GarbeNo.PDFMergician.Core {
 	[XmlInclude(typeof(ListBox))]
 	[XmlInclude(typeof(Parameter))]
 	[XmlInclude(typeof(FieldArray))]
-	[XmlInclude(typeof(ListBox))]
 	[XmlInclude(typeof(PushButton))]
 	[XmlInclude(typeof(Signature))]
 	[XmlInclude(typeof(Conditional))]
@@ -757,7 +756,7 @@ namespace GarbeNo.PDFMergician.Core {
 		/// trimmed from their names.
 		/// </summary>
 		public string[] GetTables() {
-			string connectionString = (this.ConnectionString as Expression).Evaluate() as string;
+			string connectionString = this.ConnectionString.Evaluate() as string;
 			if (connectionString.Length == 0)
                 return null;
 
@@ -782,19 +781,19 @@ namespace GarbeNo.PDFMergician.Core {
 			// Rebuilds the field list when nothing is cached, when the connection text has
 			// changed, or when the command text (SQL mode) or the table name (Table mode) has
 			// changed. Unevaluated expression text is compared here, not evaluated values.
-			if (this.fieldNames == null || this.fieldTypes == null || this.lastConnectionString != (this.ConnectionString as Expression).Text || (this.queryMethod == QueryMethod.SQL && this.lastCommandText != (this.commandText as Expression).Text || this.queryMethod == QueryMethod.Table && this.lastTable != this.table)) {
+			if (this.fieldNames == null || this.fieldTypes == null || this.lastConnectionString != this.ConnectionString.Text || (this.queryMethod == QueryMethod.SQL && this.lastCommandText != this.commandText.Text || this.queryMethod == QueryMethod.Table && this.lastTable != this.table)) {
                 try {
                     // Only the first preview value of the connection string is used.
-                    string connectionString = PreviewCollection.Create(this.ConnectionString as Expression)[0] as string;
+                    string connectionString = PreviewCollection.Create(this.ConnectionString)[0] as string;
 					if (this.queryMethod == QueryMethod.Table)
 						this.reset(connectionString, "", this.table, CommandType.TableDirect);
 					else {
-						string commandText1 = PreviewCollection.Create(this.commandText as Expression)[0] as string;
-						this.reset(connectionString, commandText1, "", CommandType.Text);
+						string commandText = PreviewCollection.Create(this.commandText)[0] as string;
+						this.reset(connectionString, commandText, "", CommandType.Text);
 					}
-					this.lastConnectionString = (this.ConnectionString as Expression).Text;
+					this.lastConnectionString = this.ConnectionString.Text;
 					if (this.queryMethod == QueryMethod.SQL) {
-						this.lastCommandText = (this.commandText as Expression).Text;
+						this.lastCommandText = this.commandText.Text;
 						this.lastTable = null;
 					}
 					if (this.queryMethod == QueryMethod.Table) {
@@ -839,13 +838,13 @@ namespace GarbeNo.PDFMergician.Core {
 		}
 
 		public override void Reset() {
-			string connectionString = (this.ConnectionString as Expression).Evaluate() as string;
+			string connectionString = this.ConnectionString.Evaluate() as string;
 			string commandText = "";
 			if (this.queryMethod == QueryMethod.Table) {
 				this.reader = this.reset(connectionString, commandText, this.table, CommandType.TableDirect);
 			}
 			else {
-				commandText = (this.commandText as Expression).Evaluate() as string;
+				commandText = this.commandText.Evaluate() as string;
 				this.reader = this.reset(connectionString, commandText, this.table, CommandType.Text);
 			}
 		}
@@ -869,7 +868,7 @@ namespace GarbeNo.PDFMergician.Core {
 		/// closed even when the statement throws.
 		/// </summary>
 		public override int Execute(string sql) {
-			string connectionString = (this.ConnectionString as Expression).Evaluate() as string;
+			string connectionString = this.ConnectionString.Evaluate() as string;
 			int rows = 0;
 			OleDbConnection cnn = new OleDbConnection(connectionString);
 			cnn.Open();

@@ -225,8 +225,8 @@ namespace GarbeNo.PDFMergician.Core
 			{
 				textShape.FontSize = 10;
 
-				double ratioX = (double)textShape.Width/(innerCollection.Width-offSetSpace); 
-				double ratioY = (double)textShape.Height/(innerCollection.Height);
+				double ratioX = textShape.Width/(innerCollection.Width-offSetSpace); 
+				double ratioY = textShape.Height/(innerCollection.Height);
 
 				if(ratioX > ratioY)
 				{

@@ -56,11 +56,11 @@ namespace GarbeNo.PDFMergician.Core
 		}
 		protected bool evaluate(BooleanExpression expression, bool required, string property, bool defaultValue)
 		{
-			object integer = expression != null ? expression.Evaluate() : null;
-			if( required && integer == null) {
+			object value = expression != null ? expression.Evaluate() : null;
+			if( required && value == null) {
 				throw new NotSpecifiedException( property);
 			}
-			return integer == null ? defaultValue : (bool) integer;
+			return value == null ? defaultValue : (bool) value;
 		}
 
 		/// <summary>
@@ -92,7 +92,7 @@ namespace GarbeNo.PDFMergician.Core
 			string folder = evaluate( Folder, resolver, true, "folder");
 			DirectoryInfo d = new DirectoryInfo( folder);
 			if( !d.Exists) {
-				if( createIfNotExistExist) {
+				if( createIfNotExists) {
 					d.Create();
 				} else {
 					throw new DirectoryNotFoundException( "Folder \"" + folder + "\" does not exist.");
@@ -129,10 +129,10 @@ namespace GarbeNo.PDFMergician.Core
 			get { return file; }
 			set { file = value; }
 		}
-		bool createIfNotExistExist = true;
+		bool createIfNotExists = true;
 		public bool CreateIfNotExists {
-			get { return createIfNotExistExist; }
-			set { createIfNotExistExist = value; setDirty(); }
+			get { return createIfNotExists; }
+			set { createIfNotExists = value; setDirty(); }
 		}
 		bool overwriteExistingFiles = false;
 		public bool OverwriteExistingFiles {
@@ -199,10 +199,10 @@ namespace GarbeNo.PDFMergician.Core
 			{
 				document.Write(new BinaryWriter(stream));
 				stream.Position = 0;
-				ReaderDocument document3 = new ReaderDocument();
+				ReaderDocument readerDocument = new ReaderDocument();
 				try
 				{
-					document3.Open(stream);
+					readerDocument.Open(stream);
 
 					ReaderPrintSettings printSettings = new ReaderPrintSettings();
 					printSettings.PrinterSettings = new PrinterSettings();
@@ -212,11 +212,11 @@ namespace GarbeNo.PDFMergician.Core
 					InitializePaperSize( paperSize, printSettings);
 					InitializeAutoRotate( autoRotate, scaleToFit, centerOnPage, printSettings, document);
 
-					document3.Print( printSettings);
+					readerDocument.Print( printSettings);
 				}
 				finally
 				{
-					document3.Close();
+					readerDocument.Close();
 				}
 			}
 
@@ -592,7 +592,7 @@ namespace GarbeNo.PDFMergician.Core
 
 		public override bool Export(OutputDocument resolver, TallComponents.PDF.Document document)
 		{
-			bool anyFailed = false;
+			bool anyExported = false;
 			// Each destination's condition is evaluated against the current document before its
 			// exporter runs. A destination without an exporter is skipped, but its condition is
 			// still evaluated.
@@ -604,10 +604,10 @@ namespace GarbeNo.PDFMergician.Core
 				if( condition && destination.Exporter != null) {
 					// The OR accumulates each exporter's return value, which is true on success.
 					// The result is true if any destination exported.
-					anyFailed |= destination.Exporter.Export( resolver, document);
+					anyExported |= destination.Exporter.Export( resolver, document);
 				}
 			}
-			return anyFailed;
+			return anyExported;
 		}
 
 		Destination[] destinations;

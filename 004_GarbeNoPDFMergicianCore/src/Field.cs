@@ -227,7 +227,7 @@ namespace GarbeNo.PDFMergician.Core
                 // Only valid when IsFieldArrayField is true; without a FieldArray ancestor the
                 // cast target is null and this throws.
                 FieldArray fieldArray = GetParent(typeof(FieldArray)) as FieldArray;
-                return ((GarbeNo.PDFMergician.Expressions.Expression)fieldArray.FieldValue).Evaluate();
+                return fieldArray.FieldValue.Evaluate();
             }
         }
 

@@ -45,7 +45,7 @@ namespace GarbeNo.PDFMergician.Core
 		{
 			if (this.file == null) 
 			{
-				this.file = new ComplexTextExpression(data);;
+				this.file = new ComplexTextExpression(data);
 			}
 			if (this.ConnectionString == null) 
 			{

@@ -134,11 +134,11 @@ namespace GarbeNo.PDFMergician.Core
 			{
 				try
 				{
-					Expression[] types = null;
+					Expression[] expressions = null;
 					if (exporter != null)
 					{
-						types = exporter.getExpressions();
-						foreach (Expression expression in types)
+						expressions = exporter.getExpressions();
+						foreach (Expression expression in expressions)
 						{
 							try
 							{
@@ -156,8 +156,8 @@ namespace GarbeNo.PDFMergician.Core
 
 					// Each expression is evaluated in its own try so one failing metadata
 					// expression does not stop the rest from being evaluated.
-					types = new Expression[]{title, author, subject, keywords};
-					foreach (Expression expression in types)
+					expressions = new Expression[]{title, author, subject, keywords};
+					foreach (Expression expression in expressions)
 					{
 						try
 						{

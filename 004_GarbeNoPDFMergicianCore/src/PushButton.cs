@@ -262,7 +262,7 @@ namespace GarbeNo.PDFMergician.Core
 			// in a 60 x 60 field becomes 30 x 60 at x offset 15. A zero field width gives an
 			// infinite field ratio.
 			double bitmapAspect = (double)bitmap.Height / (double)bitmap.Width;
-			double fieldAspect = (double)fieldHeight / (double)fieldWidth;
+			double fieldAspect = fieldHeight / fieldWidth;
                 
 			if (bitmapAspect > fieldAspect)
 			{
