@@ -10,13 +10,13 @@ namespace GarbeNo.Merge.Samples {
             int count;
             foreach (var resourceName in ResourceNames) {
                 var file = Path.Combine(folder, resourceName);
-                using (var buildStream = GetResource(resourceName)) {
+                using (var resourceStream = GetResource(resourceName)) {
                     Boolean copy;
                     if (File.Exists(file)) {
                         var fileInfo = new FileInfo(file);
                         // Only the length is compared, so a bundled file whose content changed but
                         // whose size did not is left as it is on disk.
-                        copy = fileInfo.Length != buildStream.Length;
+                        copy = fileInfo.Length != resourceStream.Length;
                     } else {
                         copy = true;
                     }
@@ -25,7 +25,7 @@ namespace GarbeNo.Merge.Samples {
                         // leaves no old bytes behind.
                         using (var fileStream = new FileStream(
                                     file, FileMode.Create, FileAccess.Write, FileShare.None)) {
-                            while ((count = buildStream.Read(data, 0, data.Length)) > 0) {
+                            while ((count = resourceStream.Read(data, 0, data.Length)) > 0) {
                                 fileStream.Write(data, 0, count);
                             }
                             fileStream.Flush();

@@ -32,7 +32,7 @@ namespace GarbeNo.PDFMergician.Expressions.UI
 
 		public void Insert(int index, ReferenceItem value) 
 		{ 
-			referenceItems.Insert(index, (object)value); 
+			referenceItems.Insert(index, value); 
 		}
 
 		/// <summary>
@@ -41,12 +41,12 @@ namespace GarbeNo.PDFMergician.Expressions.UI
 		/// </summary>
 		public void Remove(ReferenceItem value) 
 		{ 
-			referenceItems.Remove((object)value); 
+			referenceItems.Remove(value); 
 		}
 
 		public bool Contains(ReferenceItem value) 
 		{ 
-			return referenceItems.Contains((object)value); 
+			return referenceItems.Contains(value); 
 		}
 
 		public void Clear() 
@@ -56,13 +56,13 @@ namespace GarbeNo.PDFMergician.Expressions.UI
 
 		public int IndexOf(ReferenceItem value) 
 		{ 
-			return referenceItems.IndexOf((object)value); 
+			return referenceItems.IndexOf(value); 
 		}
 
 		public int Add(ReferenceItem value) 
 		{ 
 			// Returns the new item's index, equal to Count before the call.
-			return referenceItems.Add((object)value); 
+			return referenceItems.Add(value); 
 		}
 
 
