@@ -132,7 +132,7 @@ namespace GarbeNo.Tests
 		[Fact]
 		public void SampleMergesThroughTheExporterPickedInItsWorkingArea()
 		{
-			// This first merge is also issue 9's "the copied sample project merges".
+			// This first merge also shows that the copied sample project merges.
 			Open();
 			Assert.Contains(Merge(), l => l.StartsWith("Diagnostics: Successfully wrote document"));
 			Assert.Equal(3, Pages().Length);
