@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using GarbeNo.PDFMergician.Core;
-using GarbeNo.PDFMergician.Expressions;
 
 namespace GarbeNo.PDFMergician.Controls
 {
